@@ -1,0 +1,91 @@
+using System;
+
+using System.Text;
+
+using NxY8ycK6c6OMftvtOp;
+using J3d84ZjIRaZpZ6Bttu;
+using Activation;
+using System.Runtime.CompilerServices;
+
+
+
+
+namespace RendaRa.Encryption
+{
+    public static class Crypto
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static byte[] Encrypt_AES_ECB(string original, byte[] key)
+        {
+            var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
+            var endata = aes_cls.Encrypt(Encoding.UTF8.GetBytes(original), false);
+            return endata;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static byte[] Encrypt_AES_ECB(byte[] original, byte[] key)
+        {
+            var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
+            var endata = aes_cls.Encrypt(original, false);
+            return endata;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static byte[] Decrypt_AES_ECB(byte[] data, byte[] key)
+        {
+            var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
+            var rawdata = aes_cls.Decrypt(data, false);
+            return rawdata;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static byte[] Encrypt_AES_ForUrs(string original, byte[] key)
+        {
+            var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
+            var endata = aes_cls.Encrypt(Encoding.UTF8.GetBytes(original), true);
+            return endata;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static byte[] Encrypt_AES_ForUrs(byte[] original, byte[] key)
+        {
+            var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
+            var endata = aes_cls.Encrypt(original, true);
+            return endata;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static byte[] Decrypt_AES_ForUrs(byte[] data, byte[] key)
+        {
+            var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
+            var rawdata = aes_cls.Decrypt(data, true);
+            return rawdata;
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string Md5Str16(string ConvertString)
+        {
+            var md5 = new Md5Digest();
+            var result=BitConverter.ToString(md5.ComputeHash(Encoding.UTF8.GetBytes(ConvertString)), 4, 8);
+            result = result.Replace("-", "");
+            return result;
+        }
+        
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static String MD5Str32(string str)
+        {
+            String cl = str;
+            String pwd = "";
+            var md5 = cHfbjf5nmFms9gMy8h.Md5Service.Create();
+            var s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
+            for (int i = 0; i < s.Length; i++)
+            {
+                pwd = pwd + s[i].ToString("x").PadLeft(2, '0');
+            }
+            return pwd;
+        }
+        
+
+        
+    }
+
+
+}

@@ -1,0 +1,155 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using System.Text;
+using NxY8ycK6c6OMftvtOp;
+using System.IO;
+using System.Runtime.CompilerServices;
+using Endianness;
+using RsaKeyCrypto;
+using Activation;
+using Windows.Security.Cryptography;
+
+
+
+namespace RendaRa.Encryption
+{
+    public class EncryptionHelper
+    {
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string GetToken(IDictionary<string, string> urlkeys, string time)
+        {
+            String token = "";
+            var order = urlkeys.OrderBy(item => item.Key);
+            foreach (var item in order)
+            {
+                token = token + item.Key + "=" + item.Value;
+            }
+            token = token + time;
+            token = cHfbjf5nmFms9gMy8h.Md5Service.GetMd5Hex(token);
+            return token;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string GetTokenDateTimeTicks(DateTime dt)
+        {
+            var e = new DateTime(dt.Year, dt.Month, dt.Day, dt.Hour, 0, 0).ToUniversalTime() - new DateTime(1970, 1, 1);
+            return e.TotalSeconds.ToString();
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static long GetServiceDateTimeTicks()
+        {
+            var bzt = DateTime.Now.AddSeconds(HttpApi.HttpApiClient.TokenLifetimeSeconds);
+            var e = new DateTime(bzt.Year, bzt.Month, bzt.Day, bzt.Hour, bzt.Minute, bzt.Second, bzt.Millisecond).ToUniversalTime() - new DateTime(1970, 1, 1);
+            return (long)e.TotalSeconds;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static DateTime GetServiceDateTime()
+        {
+            var e = DateTime.Now.AddSeconds(HttpApi.HttpApiClient.TokenLifetimeSeconds);
+
+            return e;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static byte[] EncryptHttpBody(string body)
+        {
+            var lastlen = Encoding.UTF8.GetBytes(body).Length;
+            int fill = 16 - (lastlen+4) % 16;
+            if (fill != 16)
+            {
+                for (int i = 0; i < fill; i++)
+                {
+                    body = body + ' ';
+                }
+            }
+            var http_json = Encoding.UTF8.GetBytes(body);
+            byte[] buf;
+            using (var MS = new MemoryStream(0))
+            {
+                using (var cw = new BinaryWriter(MS))
+                {
+                    cw.Write(EndianConverter.SwapInt32(lastlen));
+                    cw.Write(http_json);
+                    buf = MS.ToArray();
+                }
+            }
+            if (aes_key_bytes == null)
+            {
+                var keyc = "";
+                for (int i = 0; i < 16; i++)
+                {
+                    keyc = keyc + (CryptographicBuffer.GenerateRandomNumber() % 9).ToString();
+                }
+                aes_key_bytes = Encoding.UTF8.GetBytes(keyc);
+
+            }
+            var key_params = AesKeyUtility(aes_key_bytes);
+            var enbody = Crypto.Encrypt_AES_ECB(buf, aes_key_bytes);
+
+            using (var MS = new MemoryStream(0))
+            {
+                using (var cw = new BinaryWriter(MS))
+                {
+                    cw.Write((byte)2);
+                    cw.Write(key_params);
+                    cw.Write(enbody);
+                    buf = MS.ToArray();
+                }
+            }
+
+            return buf;
+        }
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string DecryptHttpBody(byte[] body)
+        {
+            string res = "";
+            var raw_body = Crypto.Decrypt_AES_ECB(body, aes_key_bytes);
+            var lenk=BitConverter.ToInt32(BytesRead(raw_body, 0, 4), 0);
+            var jlen=EndianConverter.SwapInt32(lenk);
+            var jcon = BytesRead(raw_body, 4, jlen);
+            res = Encoding.UTF8.GetString(raw_body, 4, jlen);
+            return res;
+        }
+
+        private static byte[] aes_key_bytes = null;
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        private static byte[] AesKeyUtility(byte[] key)
+        {
+            return RsaKeyUtility.EncryptBytesWithPublicKey(key);
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static string ByteString(byte[] raw_string)
+        {
+            StringBuilder tmp_val = new StringBuilder();
+
+            for (int i = 0; i < raw_string.Length; i++)
+            {
+
+                string hex = String.Format(ActivationHelper.LookupString(2762), (int)raw_string[i]);
+
+                tmp_val.Append(ActivationHelper.LookupString(2778) + hex);
+            }
+            return tmp_val.ToString();
+        }
+        
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public static byte[] BytesRead(byte[] buffer, int offset, int count)
+        {
+            byte[] destinationArray = new byte[count];
+            int num = offset + count;
+            if (num > buffer.Length)
+            {
+                num = buffer.Length;
+            }
+            for (int i = offset; i < num; i++)
+            {
+                destinationArray[i - offset] = buffer[i];
+            }
+            return destinationArray;
+        }
+
+
+
+    }
+}

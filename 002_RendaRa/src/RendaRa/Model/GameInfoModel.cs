@@ -1,0 +1,54 @@
+using RendaRa.Common;
+using System.Runtime.CompilerServices;
+using Windows.ApplicationModel.Contacts;
+
+namespace RendaRa.Model
+{
+    /// <summary>
+    /// A game entry with an id and a display name, plus a cached image from BaseImageModel.
+    /// </summary>
+    public class GameInfoModel : BaseImageModel
+    {
+        private string name;
+        private string id;
+
+        public string Pid
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return id;
+            }
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                id = value;
+            }
+        }
+
+        [MethodImpl(MethodImplOptions.NoInlining)]
+        public void NamePropertyChanged()
+        {
+            // Raises a change for "Attendance", not "Name", so bindings on that name are the ones
+            // refreshed.
+            OnPropertyChanged("Attendance");
+        }
+
+        public string Name
+        {
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            get
+            {
+                return name;
+            }
+
+            [MethodImpl(MethodImplOptions.NoInlining)]
+            set
+            {
+                name = value;
+                // Raises the change for "Attendance" even when the value is unchanged.
+                OnPropertyChanged("Attendance");
+            }
+        }
+    }
+}
