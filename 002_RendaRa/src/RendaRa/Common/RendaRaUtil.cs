@@ -5,7 +5,7 @@ using Windows.Storage.Streams;
 
 namespace RendaRa.Common
 {
-    public class RendaRaUtil
+    public static class RendaRaUtil
     {
         public static string GetVersion()
         {
@@ -32,7 +32,7 @@ namespace RendaRa.Common
             return dt;
         }
 
-        public static Dictionary<string, string> GetQueryString(string queryString)
+        public static Dictionary<string, string> GetQueryString(this string queryString)
         {
             // Without a '?', IndexOf returns -1 and the whole input is parsed. A null input
             // throws.

@@ -67,7 +67,7 @@ namespace RendaRa.Encryption
             {
                 using (var cw = new BinaryWriter(MS))
                 {
-                    cw.Write(EndianConverter.SwapInt32(lastlen));
+                    cw.Write(EndianConverter.ReverseInt32(lastlen));
                     cw.Write(http_json);
                     buf = MS.ToArray();
                 }
@@ -104,7 +104,7 @@ namespace RendaRa.Encryption
             string res = "";
             var raw_body = Crypto.Decrypt_AES_ECB(body, aes_key_bytes);
             var lenk=BitConverter.ToInt32(BytesRead(raw_body, 0, 4), 0);
-            var jlen=EndianConverter.SwapInt32(lenk);
+            var jlen=EndianConverter.ReverseInt32(lenk);
             var jcon = BytesRead(raw_body, 4, jlen);
             res = Encoding.UTF8.GetString(raw_body, 4, jlen);
             return res;

@@ -1,6 +1,5 @@
 using RendaRa.Common;
 using System.Runtime.CompilerServices;
-using Windows.ApplicationModel.Contacts;
 
 namespace RendaRa.Model
 {

@@ -73,7 +73,7 @@ namespace RendaRa.Tasks
                 {
                     // The token is stored against this urs only after a successful login. Failure
                     // paths leave any earlier token untouched.
-                    await AppDatas.SaveLoginUrsToken(urs, responenModel.GetTarget().GetToken());
+                    await AppDatas.SaveLoginUrsToken(urs, responenModel.GetTarget().Token);
                     return new SimpleTaskResult() { IsSuccess = true };
                 }
                 // Covers both a refused first login and a refused retry. GetTitle carries the
@@ -156,7 +156,7 @@ namespace RendaRa.Tasks
                         sn.ToString(),
                         urs,
                         StorageSettingHelper.Load(StorageSettingHelper.UrsDeviceId_Key).ToString(),
-                        responenModel.GetTarget().GetToken(),
+                        responenModel.GetTarget().Token,
                         bind_type,
                         ekey_otp,
                         urs_password,
@@ -169,7 +169,7 @@ namespace RendaRa.Tasks
                     // login followed by a failed bind stores nothing.
                     if (commonResult.IsSuccess)
                     {
-                        await AppDatas.SaveLoginUrsToken(urs, responenModel.GetTarget().GetToken());
+                        await AppDatas.SaveLoginUrsToken(urs, responenModel.GetTarget().Token);
                     }
                     // JsonModel is passed through even when the bind fails, so callers must check
                     // IsSuccess before using it.

@@ -1,12 +1,10 @@
 using System;
 using System.Threading.Tasks;
 using Windows.Storage;
-using RendaRa.Common.Interface;
 using RendaRa.Common;
 using RendaRa.Data;
 using RendaRa.Model;
 using Windows.UI.Popups;
-using RendaRa.Common.Exceptions;
 using System.Net.NetworkInformation;
 using ServiceClient;
 using HttpApi;
@@ -34,7 +32,7 @@ namespace RendaRa.Tasks
                 tmp.ErroString = "请先设置锁！";
                 return tmp;
             }
-            var result = await ServiceApi.Instance().PostContentAsync(appsn.ToString(), content);
+            var result = await ServiceApi.Instance.PostContentAsync(appsn.ToString(), content);
             var simpleResult = GetSimpleTaskResult(result);
             return simpleResult;        
         }
@@ -45,7 +43,7 @@ namespace RendaRa.Tasks
         /// <returns></returns>
         public async Task<SimpleTaskResult<JServiceTime>> UpdateServiceTime()
         {
-            var result = await ServiceApi.Instance().GetServiceTimeAsync();
+            var result = await ServiceApi.Instance.GetServiceTimeAsync();
             var simpleResult = GetSimpleTaskResult(result);
             if (simpleResult.IsSuccess)
             {     
@@ -67,7 +65,7 @@ namespace RendaRa.Tasks
         /// <returns></returns>
         public async Task<bool> IsNeedUpdateServiceTime()
         {
-            var result = await ServiceApi.Instance().GetServiceTimeAsync();
+            var result = await ServiceApi.Instance.GetServiceTimeAsync();
             var simpleResult = GetSimpleTaskResult(result);
             if (simpleResult.IsSuccess)
             {
@@ -90,7 +88,7 @@ namespace RendaRa.Tasks
 
         public async Task<UpdateServiceTimeResultEmun> CheckUpdateServiceTime()
         {
-            var result = await ServiceApi.Instance().GetServiceTimeAsync();
+            var result = await ServiceApi.Instance.GetServiceTimeAsync();
             var simpleResult = GetSimpleTaskResult(result);
             if (simpleResult.IsSuccess)
             {

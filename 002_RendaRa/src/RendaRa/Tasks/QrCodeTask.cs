@@ -51,7 +51,7 @@ namespace RendaRa.Tasks
                     };
                 }
                 appSn = appSnObj.ToString();
-                var result =await QrCodeLoginApi.Instance().VerifyQrCodeLoginAsync(appSn, qr_code, ursDeviceId, ursToken, ursEas, ekey_otp);
+                var result =await QrCodeLoginApi.Instance.VerifyQrCodeLoginAsync(appSn, qr_code, ursDeviceId, ursToken, ursEas, ekey_otp);
 
                 var taskResult = GetSimpleTaskResult(result);
                 var isSuccess = taskResult.IsSuccess;
@@ -106,7 +106,7 @@ namespace RendaRa.Tasks
                 appSn = appSnObj.ToString();
                 // Unlike the verify step, confirmation sends no ekey_otp, only the stored
                 // identifiers and the code.
-                var result =await QrCodeLoginApi.Instance().ConfirmQrCodeLoginAsync(appSn, qr_code, ursDeviceId, ursToken, ursEas);
+                var result =await QrCodeLoginApi.Instance.ConfirmQrCodeLoginAsync(appSn, qr_code, ursDeviceId, ursToken, ursEas);
 
                 var taskResult = GetSimpleTaskResult(result);
                 var isSuccess = taskResult.IsSuccess;

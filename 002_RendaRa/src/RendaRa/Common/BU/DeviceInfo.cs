@@ -7,7 +7,6 @@ using Windows.System.Profile;
 using Windows.Storage.Streams;
 using Windows.Security.Cryptography;
 using Windows.Security.Cryptography.Core;
-using Windows.Security.Cryptography.DataProtection;
 
 namespace RendaRa.Common.BU
 {

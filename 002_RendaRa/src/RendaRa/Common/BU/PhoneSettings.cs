@@ -1,4 +1,3 @@
-using Windows.ApplicationModel;
 using Windows.Graphics.Display;
 using Windows.Networking.Connectivity;
 using Windows.UI.Xaml;
@@ -51,6 +50,14 @@ namespace RendaRa.Common.BU
             get
             {
                 return DeviceInfo.deviceInfo.SystemManufacturer;
+            }
+        }
+
+        public static string BaseBandVersion
+        {
+            get
+            {
+                return DeviceInfo.deviceInfo.SystemHardwareVersion;
             }
         }
 
