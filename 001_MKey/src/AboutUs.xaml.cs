@@ -1,7 +1,5 @@
 using MKey.Common;
-using RendaRa.Biz;
 using RendaRa.Common;
-using RendaRa.Controls;
 using System;
 using Windows.ApplicationModel.Resources;
 using Windows.Globalization.Collation;

@@ -1,8 +1,6 @@
 using GalaSoft.MvvmLight.Ioc;
 using MKey.Common;
 using MKey.Controls;
-using MKey.Data;
-using MKey.HomeTile;
 using MKey.ViewModel;
 using RendaRa.Common;
 using RendaRa.Encryption;

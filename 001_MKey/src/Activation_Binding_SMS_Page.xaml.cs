@@ -1,7 +1,6 @@
 using RendaRa;
 using MKey.Common;
 using MKey.Controls;
-using MKey.Model;
 using System;
 using Windows.Foundation;
 using Windows.Foundation.Collections;

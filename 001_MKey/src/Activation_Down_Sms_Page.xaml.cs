@@ -1,4 +1,3 @@
-using MKey.Bussiness;
 using MKey.Common;
 using MKey.Controls;
 using RendaRa.Model;
@@ -179,12 +178,12 @@ namespace MKey
                 switch (resultData.Code)
                 { 
                     // Already activated: go straight to retrieving the key.
-                    case JSmsAuthCodeActivate.Code.B9A0D001:
+                    case JSmsAuthCodeActivate.Code.EkeyBound:
                         Util.HideProgress(pro);
                         this.Frame.Navigate(typeof(Activation_GetEkeyBack_Page));
                         break;
-                    case JSmsAuthCodeActivate.Code.B9900C01:
-                    case JSmsAuthCodeActivate.Code.B9900C02:
+                    case JSmsAuthCodeActivate.Code.NoEkey:
+                    case JSmsAuthCodeActivate.Code.EkeyNotBound:
                         // Both codes require a key serial number to be claimed before the binding
                         // page can be opened; the progress stays visible during this second
                         // request.
@@ -204,11 +203,11 @@ namespace MKey
                      
                      
                         break;
-                    case JSmsAuthCodeActivate.Code.B9A0D002:
+                    case JSmsAuthCodeActivate.Code.WrongCode:
                         Util.HideProgress(pro);
                         await resultData.ShowErro(this);
                         break;
-                    case JSmsAuthCodeActivate.Code.B9A0D003:
+                    case JSmsAuthCodeActivate.Code.ERROR:
                         Util.HideProgress(pro);
                         await resultData.ShowErro(this);
                         break;
@@ -275,12 +274,12 @@ namespace MKey
             {
                 switch (resultData.Code)
                 {
-                    case JQueryAppState.Code.B9A0B001:
+                    case JQueryAppState.Code.EkeyBound:
                         Util.HideProgress(pro);
                         this.Frame.Navigate(typeof(Activation_GetEkeyBack_Page));
                         break;
-                    case JQueryAppState.Code.B9900C01:
-                    case JQueryAppState.Code.B9900C02:
+                    case JQueryAppState.Code.NoEkey:
+                    case JQueryAppState.Code.EkeyNotBound:
                         SimpleTaskResult simpleResult = await activationTask.GetClaimEKeySn();
                         if (simpleResult.IsSuccess)
                         {
@@ -293,7 +292,7 @@ namespace MKey
                             await simpleResult.ShowErro(this);
                         }
                         break;
-                    case JQueryAppState.Code.B9A0B003:          //还没成功，等待
+                    case JQueryAppState.Code.SMSNotReceived:          //还没成功，等待
                         if (queryTimes > 8)     //如果次数大于8，就显示超时界面
                         {
                             Util.HideProgress(pro);

@@ -43,14 +43,6 @@ namespace MKey
             {
                 switch (taskResult.Code)
                 {
-                    case RendaRa.Model.JRecover.Code.HasBindEsn:
-                        break;
-                    case RendaRa.Model.JRecover.Code.ExistNormalSerial:
-                        break;
-                    case RendaRa.Model.JRecover.Code.MMailOverCountLimit:
-                        break;
-                    case RendaRa.Model.JRecover.Code.MMailOverFrequent:
-                        break;
                     case RendaRa.Model.JRecover.Code.Success:
                         Util.ShowToast("你已成功取回将军令");
                         Frame.Navigate(typeof(PivotPage));

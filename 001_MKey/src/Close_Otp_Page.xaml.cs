@@ -27,8 +27,8 @@ namespace MKey
 
         protected override void SetupUIUsingApi()
         {
-            From_Page = this.GetParameter<PivotPage>("From_Page");
-            BindingAccount = this.GetParameter<BindingAccountData>("BindingAccount");
+            From_Page = this.GetParameter<PivotPage>("From_Page", null);
+            BindingAccount = this.GetParameter<BindingAccountData>("BindingAccount", null);
         }
 
         private async void nextAppBarButton_Click(object sender, RoutedEventArgs e)

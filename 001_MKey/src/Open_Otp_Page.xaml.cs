@@ -55,7 +55,7 @@ namespace MKey
             {
                 var progress = Common.Util.ShowProgress("正在尝试打开动态密码验证", this);
 
-                string password2 = Encryption.Crypto.MD5Str32(passwordPB.Password);
+                string password2 = RendaRa.Encryption.Crypto.MD5Str32(passwordPB.Password);
                 string urs = BindingAccount.Urs;
                 if (userTB.Text.Trim() != BindingAccount.Urs_Short)
                 {

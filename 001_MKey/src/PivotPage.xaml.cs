@@ -38,7 +38,11 @@ namespace MKey
         public PivotPage()
         {
             this.InitializeComponent();
-       
+            // The account list and its loading are refreshed by messages on these tokens, and the
+            // code and its bar by every rendered frame.
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<object>(this, TokenHelper.BindingAccountData_ListView_Token, de);
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<object>(this, TokenHelper.BindingAccountData_Loading_Token, df);
+            CompositionTarget.Rendering += CompositionTarget_Rendering;
 
         }
         protected async override void SetupUIUsingApi()
@@ -364,7 +368,7 @@ namespace MKey
             otpPB.Visibility = Visibility.Visible;
             this.BottomAppBar.IsEnabled = false;
             var result = await new GeneralTask().CheckUpdateServiceTime();
-            if (result == UpdateServiceTimeResultEmun.Success)
+            if (result == UpdateServiceTimeResultEmun.NeedUpdate)
             {
                 var b = Common.Util.GetEKeyNumber(0);
                 if (b.Length == 6)
@@ -375,9 +379,8 @@ namespace MKey
             }
             this.BottomAppBar.IsEnabled = true;
             otpPB.Visibility = Visibility.Collapsed;
-            // Every result other than NetError, including ones that are not Success, shows the
-            // success toast.
-            if (result == UpdateServiceTimeResultEmun.NetError)
+            // Every result other than Erro, NoNeedUpdate included, shows the success toast.
+            if (result == UpdateServiceTimeResultEmun.Erro)
             {
                 await new MessageDialog("网络错误").ShowAsync();
             }

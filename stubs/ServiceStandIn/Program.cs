@@ -240,7 +240,7 @@ class StandIn
                 if (product == null) return Reply(1, "没有该游戏");
                 var features = new JsonArray(
                     new JsonObject { ["feature_id"] = Field("pid") + "_role", ["icon"] = "", ["name"] = "角色查询", ["show_toolbar"] = true, ["view_title"] = (string)product["name"], ["feature_type"] = 1 },
-                    new JsonObject { ["feature_id"] = Field("pid") + "_lock", ["icon"] = "", ["name"] = "帐号锁", ["show_toolbar"] = false, ["view_title"] = (string)product["name"], ["feature_type"] = 2 });
+                    new JsonObject { ["feature_id"] = Field("pid") + "_tool", ["icon"] = "", ["name"] = "工具箱", ["show_toolbar"] = false, ["view_title"] = (string)product["name"], ["feature_type"] = 2 });
                 return Reply(0, "", new JsonObject { ["features"] = features, ["timeout"] = 300 });
             case "GetWebappUrl":
                 if (app == null) return invalidApp;

@@ -19,6 +19,8 @@ namespace RendaRa.Tests
         {
             this.service = service;
             AppDatas.ClearUserData().Wait();
+            // Other tests move the clock offset far away, and the sign carries the hour.
+            HttpApiClient.TokenLifetimeSeconds = 0;
         }
 
         /// <summary>Claims an app serial and sends its activation SMS from the phone.</summary>
@@ -176,7 +178,7 @@ namespace RendaRa.Tests
             await activation.GetSmsAndAppSn();
             var result = await new GameTask().GetCsaGameFeatures("h101");
             Assert.True(result.IsSuccess);
-            Assert.Equal(new[] { "h101_role", "h101_lock" }, result.Result.Features.Select(f => f.Feature_id));
+            Assert.Equal(new[] { "h101_role", "h101_tool" }, result.Result.Features.Select(f => f.Feature_id));
         }
 
         [Fact]

@@ -13,14 +13,11 @@ using Windows.UI.Xaml.Input;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Navigation;
 using GalaSoft.MvvmLight.Messaging;
-using RendaRa.Messages;
 using Windows.UI.Popups;
 using MKey.Common;
 using RendaRa.Data.DBModel;
 using MKey.Controls;
 using System.Threading.Tasks;
-using MKey.Services;
-using RendaRa.Data.Services;
 using MKey.ViewModel;
 
 namespace MKey.View

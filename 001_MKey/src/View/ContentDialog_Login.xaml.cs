@@ -4,8 +4,6 @@ using RendaRa.Common.BU;
 using RendaRa.Data.DBModel;
 using RendaRa.Encryption;
 using RendaRa.Network;
-using RendaRa.Sqlite.Data;
-using RendaRa.Sqlite.Manager;
 using Windows.Foundation;
 using Windows.UI.Xaml;
 using Windows.UI.Xaml.Controls;

@@ -9,7 +9,6 @@ using Windows.UI.Xaml;
 using Windows.UI.Xaml.Automation.Peers;
 using Windows.UI.Xaml.Controls;
 using Windows.UI.Xaml.Navigation;
-using MKey.Extensions.BindingModel;
 using MKey.Common;
 using MKey.Controls;
 using MKey.ViewModel;

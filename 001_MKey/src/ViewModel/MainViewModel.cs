@@ -10,7 +10,6 @@ using RendaRa.Data;
 using RendaRa.Data.DBModel;
 using MKey.Controls;
 using System.Linq;
-using MKey.Controls.MKDialog;
 
 
 

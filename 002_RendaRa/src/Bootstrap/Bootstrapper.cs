@@ -19,12 +19,19 @@ namespace Bootstrap
             }
             initialized = true;
 
+#if WINDOWS_PHONE_APP
+            // The phone has no environment: the same two values come from its local settings.
+            var values = Windows.Storage.ApplicationData.Current.LocalSettings.Values;
+            var address = values["RENDARA_SERVICE_URL"] as string;
+            var key = values["RENDARA_SERVICE_KEY"] as string;
+#else
             var address = Environment.GetEnvironmentVariable("RENDARA_SERVICE_URL");
+            var key = Environment.GetEnvironmentVariable("RENDARA_SERVICE_KEY");
+#endif
             if (!String.IsNullOrEmpty(address))
             {
                 Network2.AppConfig.DomainName = address.EndsWith("/") ? address : address + "/";
             }
-            var key = Environment.GetEnvironmentVariable("RENDARA_SERVICE_KEY");
             if (!String.IsNullOrEmpty(key))
             {
                 RsaKeyCrypto.RsaKeyUtility.PublicKeyOverride = key;
