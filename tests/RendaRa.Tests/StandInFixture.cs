@@ -29,11 +29,12 @@ namespace RendaRa.Tests
             process = Process.Start(new ProcessStartInfo("dotnet", $"\"{standIn}\" --port {port} --data \"{data}\" --clock-offset {ClockOffset}") { RedirectStandardOutput = true });
             process.StandardOutput.ReadLine();
 
+            var key = File.ReadAllText(Path.Combine(data, "public.key"));
             Environment.SetEnvironmentVariable("RENDARA_SERVICE_URL", Address);
-            Environment.SetEnvironmentVariable("RENDARA_SERVICE_KEY", File.ReadAllText(Path.Combine(data, "public.key")));
+            Environment.SetEnvironmentVariable("RENDARA_SERVICE_KEY", key);
             Bootstrap.Bootstrapper.Initialize();
             Network2.AppConfig.DomainName = Address;
-            RsaKeyCrypto.RsaKeyUtility.PublicKeyOverride = File.ReadAllText(Path.Combine(data, "public.key"));
+            RsaKeyCrypto.RsaKeyUtility.PublicKeyOverride = key;
         }
 
         /// <summary>The host's side of SMS.</summary>

@@ -1,4 +1,5 @@
 using System;
+using Endianness;
 using RendaRa.Data;
 using RendaRa.Encryption;
 using Windows.Security.Cryptography;
@@ -27,16 +28,12 @@ namespace MKey.Common
                 return "";
             }
 
+            // The step count as 8 big-endian bytes.
             long counter = EncryptionHelper.GetServiceDateTimeTicks() / OtpPeriodSeconds + stepOffset;
-            var message = new byte[8];
-            for (int i = 7; i >= 0; i--)
-            {
-                message[i] = (byte)(counter & 0xff);
-                counter >>= 8;
-            }
+            var message = EndianConverter.GetReversedBytesInt64(counter);
 
             var provider = MacAlgorithmProvider.OpenAlgorithm(MacAlgorithmNames.HmacSha1);
-            var key = provider.CreateKey(CryptographicBuffer.DecodeFromHexString(seed.ToString()));
+            var key = provider.CreateKey(CryptographicBuffer.CreateFromByteArray(Hexify.Unhexlify(seed.ToString())));
             byte[] hash;
             CryptographicBuffer.CopyToByteArray(CryptographicEngine.Sign(key, CryptographicBuffer.CreateFromByteArray(message)), out hash);
 

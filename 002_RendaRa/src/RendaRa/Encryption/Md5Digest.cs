@@ -28,8 +28,7 @@ namespace cHfbjf5nmFms9gMy8h
         /// </summary>
         public static string GetMd5Hex(string text)
         {
-            var hash = ActivationHelper.ComputeMd5(System.Text.Encoding.UTF8.GetBytes(text));
-            return Windows.Security.Cryptography.CryptographicBuffer.EncodeToHexString(Windows.Security.Cryptography.CryptographicBuffer.CreateFromByteArray(hash));
+            return RendaRa.Encryption.Crypto.MD5Str32(text);
         }
     }
 }
