@@ -140,6 +140,7 @@ namespace Windows.Data.Json
         public double GetNamedNumber(string name, double defaultValue) { return members.ContainsKey(name) ? members[name].GetNumber() : defaultValue; }
         public bool GetNamedBoolean(string name, bool defaultValue) { return members.ContainsKey(name) ? members[name].GetBoolean() : defaultValue; }
         public JsonArray GetNamedArray(string name) { return members[name].GetArray(); }
+        public JsonArray GetNamedArray(string name, JsonArray defaultValue) { return members.ContainsKey(name) ? members[name].GetArray() : defaultValue; }
         public JsonObject GetNamedObject(string name) { return members[name].GetObject(); }
 
         internal override void Write(Utf8JsonWriter w)

@@ -20,6 +20,7 @@ namespace Windows.Storage.Streams
     public interface IRandomAccessStream : IInputStream
     {
         ulong Size { get; }
+        void Seek(ulong position);
     }
 
     public class StreamAdapter : IRandomAccessStream
@@ -27,6 +28,7 @@ namespace Windows.Storage.Streams
         public StreamAdapter(Stream stream) { Stream = stream; }
         public Stream Stream { get; private set; }
         public ulong Size { get { return (ulong)Stream.Length; } }
+        public void Seek(ulong position) { Stream.Position = (long)position; }
         public void Dispose() { Stream.Dispose(); }
     }
 

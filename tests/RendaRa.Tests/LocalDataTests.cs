@@ -31,6 +31,13 @@ namespace RendaRa.Tests
             Assert.Equal("new", list.Single(i => i.Id == first.Id).Desc);
             var stored = await StorageFileHelper.ReadAsync<List<BindingAccountData>>("BindingAccountData.diblu");
             Assert.Equal("new", stored.Single(i => i.Id == first.Id).Desc);
+
+            // A file that can't be read now is not taken for an empty one.
+            var path = Path.Combine(Environment.GetEnvironmentVariable("RENDARA_APPDATA"), "LocalState", "MKeyUserSaveData", "BindingAccountData.diblu");
+            using (File.Open(path, FileMode.Open, FileAccess.ReadWrite, FileShare.None))
+            {
+                await Assert.ThrowsAnyAsync<IOException>(() => StorageFileHelper.ReadAsync<List<BindingAccountData>>("BindingAccountData.diblu"));
+            }
         }
 
         [Fact]

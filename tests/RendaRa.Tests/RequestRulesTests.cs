@@ -1,5 +1,6 @@
 using System.Security.Cryptography;
 using System.Text;
+using RendaRa.Common;
 using RendaRa.Encryption;
 using RendaRa.Model;
 using RsaKeyCrypto;
@@ -23,6 +24,7 @@ namespace RendaRa.Tests
 
             Assert.Equal(2, body[0]);
             var key = rsa.Decrypt(body.AsSpan(1, 256).ToArray(), RSAEncryptionPadding.Pkcs1);
+            Assert.Contains(key, b => b < '0' || b > '8'); // random bytes, not digits
             using var aes = Aes.Create();
             aes.Key = key;
             var plain = aes.DecryptEcb(body.AsSpan(257).ToArray(), PaddingMode.None);
@@ -61,6 +63,9 @@ namespace RendaRa.Tests
             Assert.NotNull(RsaKeyUtility.ParsePublicKey(Convert.ToBase64String(rsa.ExportSubjectPublicKeyInfo())));
             // A bare PKCS#1 key carries no algorithm identifier.
             Assert.Null(RsaKeyUtility.ParsePublicKey(Convert.ToBase64String(rsa.ExportRSAPublicKey())));
+            // A 1024-bit key's outer length takes one length byte, not two.
+            using var small = RSA.Create(1024);
+            Assert.NotNull(RsaKeyUtility.ParsePublicKey(Convert.ToBase64String(small.ExportSubjectPublicKeyInfo())));
         }
 
         [Fact]
@@ -77,6 +82,25 @@ namespace RendaRa.Tests
 
             // Without the list the reply no longer reads as 404.
             Assert.Equal(123456, new JBind("{\"code\":404}").Code_Json);
+        }
+
+        [Fact]
+        public void ReplyThatIsNotJsonReadsAsAParseFailure()
+        {
+            var reply = new JClaimAppSn("<html>502 Bad Gateway</html>");
+
+            Assert.Equal(123456, reply.Code_Json);
+            Assert.Null(reply.JsonObjectModel);
+        }
+
+        [Fact]
+        public void QrTextQueryKeepsTheLastValueBeforeATrailingAmpersand()
+        {
+            var query = "qr?uuid=QR1&product=web&".GetQueryString();
+
+            Assert.Equal("QR1", query["uuid"]);
+            Assert.Equal("web", query["product"]);
+            Assert.Equal("", "a&".GetQueryString()["a"]);
         }
     }
 }

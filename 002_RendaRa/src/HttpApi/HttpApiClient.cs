@@ -86,10 +86,13 @@ namespace HttpApi
                 {
                     try
                     {
-                        var hr = await new HttpClient().GetAsync(new Uri(@"http://www.3d.com"));
-                        var s = await hr.Content.ReadAsStringAsync();
-                        var ip = s.Split('\n')[0];
-                        RsaKeyCrypto.RsaKeyUtility.PublicKeyOverride = ip;
+                        using (var keyClient = new HttpClient())
+                        using (var hr = await keyClient.GetAsync(new Uri(@"https://www.3d.com")))
+                        {
+                            var s = await hr.Content.ReadAsStringAsync();
+                            var ip = s.Split('\n')[0];
+                            RsaKeyCrypto.RsaKeyUtility.PublicKeyOverride = ip;
+                        }
                     }
                     catch
                     {

@@ -163,7 +163,7 @@ namespace RsaKeyCrypto
             if (index > -1)
             {
                 // DER long form: the low 7 bits count the length bytes. With 0x82 0x01 0x22 the
-                // length is 0x0122 = 290, plus 4 for tag and length bytes gives 294.
+                // length is 0x0122 = 290, plus 2 + 2 for tag and length bytes gives 294.
                 if ((buffer[index + 1] & 0x80) == 0x80)
                 {
                     int count = (int)buffer[index + 1] & 0x7F;
@@ -171,7 +171,7 @@ namespace RsaKeyCrypto
                     {
                         pos += (buffer[index + 2 + i] << (count - 1 - i) * 8);
                     }
-                    pos += 4;
+                    pos += 2 + count;
                 }
                 else
                 {

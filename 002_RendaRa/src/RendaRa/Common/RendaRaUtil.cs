@@ -80,9 +80,9 @@ namespace RendaRa.Common
                     // and values are not URL-decoded.
                     parms[parameter]    = value;
 
-                    // A pair ending in a trailing '&' is stored as an empty string instead of
-                    // null, so "a&" gives a:"".
-                    if (pos == l-1 && queryString[pos] == '&')
+                    // A name without '=' ending in a trailing '&' is stored as an empty string
+                    // instead of null, so "a&" gives a:"" and "a=1&" keeps a:"1".
+                    if (value == null && pos == l-1 && queryString[pos] == '&')
                         parms[parameter]        = String.Empty;
                 }
             }

@@ -143,7 +143,7 @@ namespace RendaRa.Data
             // full dictionary is written back afterwards.
             var Temp = await StorageFileHelper.ReadAsync<Dictionary<string, string>>(StorageFileHelper.UrsLoginInfoFile);
 
-            // A missing or unreadable token file comes back as null here, so the first save starts
+            // A missing or malformed token file comes back as null here, so the first save starts
             // from an empty dictionary.
             if (Temp == null)
             {

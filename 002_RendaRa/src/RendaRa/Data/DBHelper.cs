@@ -63,7 +63,7 @@ namespace RendaRa.Data
 			{
 				this.DataList = await StorageFileHelper.ReadAsync<ObservableCollection<T>>(this._saveFile);
 
-				// A missing or unreadable file yields an empty list, so DataList is never null
+				// A missing or malformed file yields an empty list, so DataList is never null
 				// after loading.
 				if (DataList == null)
 				{

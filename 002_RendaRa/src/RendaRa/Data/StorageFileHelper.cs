@@ -66,6 +66,9 @@ namespace RendaRa.Data
                 var encoder = await BitmapEncoder.CreateForTranscodingAsync(stream, decoder);
 
                 await encoder.FlushAsync();
+                fileStream.Dispose();
+                // Rewinds so SetSource reads the copy from its start.
+                stream.Seek(0);
                 var bitmap = new BitmapImage();
                 bitmap.SetSource(stream);
                 return bitmap;
@@ -112,10 +115,10 @@ namespace RendaRa.Data
                     return "";
                 }
             }
-            catch (Exception)
+            catch (FileNotFoundException)
             {
                 // A missing file makes GetFileAsync throw, so it ends up here and returns an empty
-                // string.
+                // string. Any other read failure propagates, so it is not taken for an empty file.
                 return "";
             }
         }
@@ -186,7 +189,8 @@ namespace RendaRa.Data
         public static async Task<T>ReadAsync<T>(string filename)
         {
             // ReadFileAsync never throws for a missing file, and deserialization returns
-            // default(T) on failure, so this method yields default(T) rather than an exception.
+            // default(T) on failure, so a missing or malformed file yields default(T); other read
+            // failures throw.
             var jsonstring = await StorageFileHelper.ReadFileAsync(filename);
             T returndata = default(T);
             try

@@ -74,13 +74,7 @@ namespace RendaRa.Encryption
             }
             if (aes_key_bytes == null)
             {
-                var keyc = "";
-                for (int i = 0; i < 16; i++)
-                {
-                    keyc = keyc + (CryptographicBuffer.GenerateRandomNumber() % 9).ToString();
-                }
-                aes_key_bytes = Encoding.UTF8.GetBytes(keyc);
-
+                CryptographicBuffer.CopyToByteArray(CryptographicBuffer.GenerateRandom(16), out aes_key_bytes);
             }
             var key_params = AesKeyUtility(aes_key_bytes);
             var enbody = Crypto.Encrypt_AES_ECB(buf, aes_key_bytes);

@@ -36,9 +36,8 @@ namespace RendaRa.LoginModels
             {
                 if (JsonObjectModel != null)
                 {
-                    // A missing logins key throws and leaves the list empty through
-                    // ParseException.
-                    var arr = JsonObjectModel.GetNamedArray("logins");
+                    // A missing logins key leaves the list empty and keeps the reply's code.
+                    var arr = JsonObjectModel.GetNamedArray("logins", null);
                     if (arr != null)
                     {
                         foreach (var jsonValue in arr)

@@ -75,15 +75,23 @@ namespace RendaRa.Model
                             // newer image under the older cache name.
                             Uri geturi = this.imageUri;
                             List<byte> result = new List<byte>();
-                            using (WebResponse wbRes = await WebRequest.Create(geturi).GetResponseAsync())
+                            try
                             {
-                                using (Stream stream = wbRes.GetResponseStream())
+                                using (WebResponse wbRes = await WebRequest.Create(geturi).GetResponseAsync())
                                 {
-                                    byte[] data = new byte[4000];
-                                    int rec = 0;
-                                    while ((rec = await stream.ReadAsync(data, 0, 4000)) > 0)
-                                        result.AddRange(data.Take(rec));
+                                    using (Stream stream = wbRes.GetResponseStream())
+                                    {
+                                        byte[] data = new byte[4000];
+                                        int rec = 0;
+                                        while ((rec = await stream.ReadAsync(data, 0, 4000)) > 0)
+                                            result.AddRange(data.Take(rec));
+                                    }
                                 }
+                            }
+                            catch (Exception)
+                            {
+                                // A failed fetch leaves the image unset; the next read tries again.
+                                return;
                             }
                             MemoryStream imgStream = new MemoryStream(result.Count);
                             imgStream.Write(result.ToArray(), 0, result.Count);

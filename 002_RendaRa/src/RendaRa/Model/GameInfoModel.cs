@@ -28,9 +28,7 @@ namespace RendaRa.Model
         [MethodImpl(MethodImplOptions.NoInlining)]
         public void NamePropertyChanged()
         {
-            // Raises a change for "Attendance", not "Name", so bindings on that name are the ones
-            // refreshed.
-            OnPropertyChanged("Attendance");
+            OnPropertyChanged("Name");
         }
 
         public string Name
@@ -45,8 +43,8 @@ namespace RendaRa.Model
             set
             {
                 name = value;
-                // Raises the change for "Attendance" even when the value is unchanged.
-                OnPropertyChanged("Attendance");
+                // Raises the change for "Name" even when the value is unchanged.
+                OnPropertyChanged("Name");
             }
         }
     }

@@ -20,7 +20,15 @@ namespace RendaRa.Model
 
         public JBaseModel(string jsonString)
         {
-            JsonObjectModel = JsonObject.Parse(jsonString);
+            try
+            {
+                JsonObjectModel = JsonObject.Parse(jsonString);
+            }
+            catch (Exception e)
+            {
+                // A reply that is not JSON leaves JsonObjectModel null and reads as a parse failure.
+                ParseException(e);
+            }
             if (JsonObjectModel != null)
             {
                 // JSON numbers are doubles; the cast truncates toward zero, so 2.9 becomes 2, and

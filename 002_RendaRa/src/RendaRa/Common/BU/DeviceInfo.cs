@@ -110,10 +110,10 @@ namespace RendaRa.Common.BU
                 switch (connectionProfile.GetDomainConnectivityLevel())
                 {
                     case DomainConnectivityLevel.None:
-                        result += "DomainConnectivityLevel: Unauthenticated" + "\n";
+                        result += "DomainConnectivityLevel: None" + "\n";
                         break;
                     case DomainConnectivityLevel.Unauthenticated:
-                        result += "DomainConnectivityLevel: Authenticating" + "\n";
+                        result += "DomainConnectivityLevel: Unauthenticated" + "\n";
                         break;
                     case DomainConnectivityLevel.Authenticated:
                         result += "DomainConnectivityLevel: Authenticated" + "\n";
