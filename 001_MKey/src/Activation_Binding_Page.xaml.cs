@@ -147,7 +147,9 @@ namespace MKey
 
         private void UserName_SuggestionChosen(AutoSuggestBox sender, AutoSuggestBoxSuggestionChosenEventArgs args)
         {
-            chosen = true;
+            // SuggestionChosen comes before the text changes; choosing the text already there
+            // changes nothing, so nothing is to be skipped.
+            chosen = (args.SelectedItem as string) != sender.Text;
         }
 
     }

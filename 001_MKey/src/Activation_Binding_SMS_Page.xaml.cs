@@ -53,8 +53,7 @@ namespace MKey
             IsNeed_sms_auth_code = this.GetParameter("IsNeed_sms_auth_code", false);
             Desc = this.GetParameter("Desc", "");
             Blurred_urs_mobile_num = this.GetParameter("Blurred_urs_mobile_num", "");
-            // In the markup, otpSP and sendSMSBt sit inside smsSP, so collapsing smsSP hides the
-            // serial and password fields too, whatever the otp and sn flags say.
+            // In the markup, otpSP sits beside smsSP, so each panel follows its own flags.
             if (IsNeed_sms_auth_code)
             {
                 smsSP.Visibility = Windows.UI.Xaml.Visibility.Visible;

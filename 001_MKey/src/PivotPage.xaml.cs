@@ -143,10 +143,9 @@ namespace MKey
                 this.ursNoneGrid.Width = this.ursPickerGrid.Width = 280;
             }
             var b = "";
-            // Keeps asking until a six-digit code arrives, so the first frame already shows a
-            // code. If GetEKeyNumber never returns six characters, this loop never ends and the
-            // page never finishes loading.
-            while (b.Length != 6)
+            // Asks once, so the first frame already shows a code; any other length (no seed
+            // stored) leaves the field as it is.
+            if (b.Length != 6)
             {
                 b = Common.Util.GetEKeyNumber(0);
                 if (b.Length == 6)
@@ -169,9 +168,9 @@ namespace MKey
                 var n = RendaRa.Encryption.EncryptionHelper.GetServiceDateTime();
                 float n2 = n.Second;
                 float n3 = n.Millisecond;
-                // Folds the minute into two 30-second windows, so second 45 counts as 15. Second
-                // 30 itself is not reduced and gives a fraction of 1.0, which draws a full bar.
-                if (n2 > 30f)
+                // Folds the minute into two 30-second windows, so second 45 counts as 15 and
+                // second 30 as 0.
+                if (n2 >= 30f)
                 {
                     n2 -= 30f;
                 }
@@ -563,8 +562,10 @@ namespace MKey
             if (bindingAccount != null)
                 Urs = bindingAccount.Urs;
             // Features are requested for the selected game and account. The account is an empty
-            // string when none is bound. A game must already be selected, since its Pid is read
-            // without a check.
+            // string when none is bound. Before the game list has loaded there is no game to ask
+            // for.
+            if (selectGameInfoModel == null)
+                return;
             var resModel = await ViewModelLocator.Main.GetCsaGameFeatures(this, selectGameInfoModel.Pid, Urs);
             if (resModel.IsSuccess)
             {

@@ -26,13 +26,13 @@ namespace MKey.Controls
         /// </summary>
         public BasePage()
         {
-            // The handler is added per instance and never removed, so each page created stays
-            // subscribed to the global event.
-            HardwareButtons.BackPressed += HardwareButtons_BackPressed;
         }
 
         protected override void OnNavigatedTo(NavigationEventArgs e)
         {
+            // The page takes the global event only while it is shown; OnNavigatedFrom lets it go,
+            // so a page left behind is not kept alive by it.
+            HardwareButtons.BackPressed += HardwareButtons_BackPressed;
             // A parameter of any other type is ignored, and the dictionary from an earlier
             // navigation is kept.
             if (e.Parameter is Dictionary<string, object>)
@@ -43,6 +43,12 @@ namespace MKey.Controls
             // readable there.
             SetupUIUsingApi();
             base.OnNavigatedTo(e);
+        }
+
+        protected override void OnNavigatedFrom(NavigationEventArgs e)
+        {
+            HardwareButtons.BackPressed -= HardwareButtons_BackPressed;
+            base.OnNavigatedFrom(e);
         }
 
         /// <summary>

@@ -65,11 +65,11 @@ namespace MKey.Controls
 
                 HideAnimation_.Children.Add(animation);
                 // Collapses only after the fade-out ends, so the overlay stays visible while
-                // fading; SetOpening has already collapsed it when Hide runs, so this repeats that
-                // state.
+                // fading, and not when Show has opened it again meanwhile.
                 HideAnimation_.Completed += (sender, evt) =>
                 {
-                    base.Visibility = Visibility.Collapsed;
+                    if (Opening_ == false)
+                        base.Visibility = Visibility.Collapsed;
                 };
             }
         }
@@ -217,6 +217,8 @@ namespace MKey.Controls
                 return;
 
             SetOpening(false);
+            // SetOpening collapsed it; it stays visible for the fade-out.
+            base.Visibility = Visibility.Visible;
             HideAnimation_.Begin();
         }
 

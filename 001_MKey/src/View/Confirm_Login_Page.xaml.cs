@@ -123,8 +123,8 @@ namespace MKey.View
                 else
                 {
                     Util.HideProgress(control);
-                    // Code 1 here keeps the password overlay up for another attempt. The app bar
-                    // stays disabled.
+                    // Code 1 here keeps the password overlay up for another attempt, with the app
+                    // bar disabled; any other error gives the app bar back.
                     if (rs.Result.Code_Json == 1)
                     {
                         loginTitleTB.Text = "登录 " + bindingAccountData.Urs_Short;
@@ -132,6 +132,7 @@ namespace MKey.View
                     }
                     else
                     {
+                        BottomAppBar.IsEnabled = true;
                         await rs.ShowErro(this, false);
                     }
                 }

@@ -52,6 +52,7 @@ namespace MKey.View
 
         protected override async void OnNavigatedFrom(NavigationEventArgs e)
         {
+            base.OnNavigatedFrom(e);
             App.SuspendingAction = null;
             App.ResumingAction = null;
             CloseCamera();
@@ -74,7 +75,7 @@ namespace MKey.View
                 // property, so a device chosen by an earlier call stays set.
                 if (deviceInfos.Count >= 2)
                 {
-                    deviceInfo = deviceInfos.FirstOrDefault(d => d.EnclosureLocation.Panel == panel);
+                    deviceInfo = deviceInfos.FirstOrDefault(d => d.EnclosureLocation != null && d.EnclosureLocation.Panel == panel);
                 }
                 if (deviceInfo != null)
                 {
@@ -178,11 +179,12 @@ namespace MKey.View
 
         /// <summary>
         /// Each call creates a new MediaCapture, replacing the field, and routes the hardware back
-        /// key to di.
+        /// key to di while it scans. A call whose capture is no longer the field's stops.
         /// </summary>
         public async void OpenCamera()
         {
             _mediaCapture = new MediaCapture();
+            var mediaCapture = _mediaCapture;
 
             inThisPage = true;
 
@@ -197,6 +199,7 @@ namespace MKey.View
                 // shown.
                 if (deviceInfos.Count < 1)
                 {
+                    App.BackPressedAction = null;
                     await new MessageDialog("您的设备不支持扫描功能").ShowAsync();
                     return;
                 }
@@ -254,7 +257,7 @@ namespace MKey.View
                 // Scanning repeats until a code yields a login string, the page is left or
                 // suspended (CloseCamera clears inThisPage and _mediaCapture), or back is pressed;
                 // each pass focuses, waits 500 ms, then takes one JPEG photo.
-                while (_result == null && inThisPage == true && _mediaCapture != null)
+                while (_result == null && inThisPage == true && _mediaCapture == mediaCapture)
                 {
                     if (_mediaCapture.VideoDeviceController.FocusControl.Supported)
                     {
@@ -270,6 +273,10 @@ namespace MKey.View
                         Frame.GoBack();
                         return;
                     }
+                    // Left or suspended meanwhile: this capture is closed, and a resumed page
+                    // scans with its own.
+                    if (_mediaCapture != mediaCapture)
+                        return;
 
                     using (var previewFrame = new InMemoryRandomAccessStream())
                     {
@@ -324,10 +331,14 @@ namespace MKey.View
             }
             catch (Exception ex)
             {
-
+                // A capture closed by leaving or suspending the page is no error.
+                if (_mediaCapture == mediaCapture)
+                    ExceptionString = "无法使用照相机，请稍后重试";
             }
             if (ExceptionString != "")
             {
+                // Scanning has stopped: the back key leaves the page again.
+                App.BackPressedAction = null;
                 await new MessageDialog(ExceptionString).ShowAsync();
             }
         }
@@ -348,13 +359,20 @@ namespace MKey.View
 
             App.BackPressedAction = null;
 
-            if (_mediaCapture != null)
+            var mediaCapture = _mediaCapture;
+            _mediaCapture = null;
+            if (mediaCapture != null)
             {
-                await _mediaCapture.StopPreviewAsync();
+                try
+                {
+                    await mediaCapture.StopPreviewAsync();
+                }
+                catch (Exception)
+                {
+                    // The preview never started when there was no camera or it failed to open.
+                }
 
-                _mediaCapture.Dispose();
-
-                _mediaCapture = null;
+                mediaCapture.Dispose();
             }
         }
 

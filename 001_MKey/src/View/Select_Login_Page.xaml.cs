@@ -93,7 +93,12 @@ namespace MKey.View
             var showprogress = Util.ShowProgress("正在登录", this);
             // The password is sent only as its MD5 hex string, never as typed.
             var simpleTaskResult = await ViewModel.ViewModelLocator.Main.UrsLogin(bindingAccountData.Urs, Crypto.MD5Str32( password.Password));
-            if (simpleTaskResult.IsSuccess)
+            if (simpleTaskResult.IsSuccess && Qr == "")
+            {
+                // Without a QR code there is nothing to verify: signing in is all.
+                loginGrid.Visibility = Visibility.Collapsed;
+            }
+            else if (simpleTaskResult.IsSuccess)
             {
                 loginGrid.Visibility = Visibility.Collapsed;
                 var b = await ViewModel.ViewModelLocator.Main.VerifyQrCodeLogin(Qr, bindingAccountData.Urs, bindingAccountData.IsUseEkey);
@@ -125,6 +130,9 @@ namespace MKey.View
                 await simpleTaskResult.ShowErro(this);
             }
             Util.HideProgress(showprogress);
+            // The app bar comes back whenever the password panel is closed.
+            if (loginGrid.Visibility == Visibility.Collapsed)
+                this.BottomAppBar.IsEnabled = true;
         }
 
         private void cancel_Click(object sender, RoutedEventArgs e)

@@ -74,6 +74,11 @@ namespace MKey.View
             }
             #endregion
 
+            // The hardware back button is routed here only once setup has passed its checks, and
+            // before any await that may leave the page. It is cleared again in OnNavigatedFrom, so
+            // a later page never calls into this one.
+            App.BackPressedAction = HandleBackPressed;
+
             #region 自动登录
             var isLogin =await ViewModelLocator.Main.IsUrsLogin(bindingAccountData.Urs);
 
@@ -101,22 +106,24 @@ namespace MKey.View
             }
             else
             {
-                // The feature id is worked out now so that login_Click can use it after the
-                // password is entered. If there is neither a feature nor a tile name, it stays
+                // The title is set and the feature id worked out now, so that login_Click can use
+                // it after the password is entered. If there is neither a feature nor a tile name, it stays
                 // null.
                 if (feature != null)
+                {
+                    title.Text = feature.View_title;
                     featureid = feature.Feature_id;
+                }
                 else if (tileName != "")
+                {
+                    title.Text = gameInfoModel.Name + tileName;
                     featureid = GetFeatureid(tileName);
+                }
                 loginTitleTB.Text = "登录 "+bindingAccountData.Urs_Short;
                 loginGrid.Visibility = Windows.UI.Xaml.Visibility.Visible;
 
             }
             #endregion
-
-            // The hardware back button is routed here only once setup has passed its checks. It is
-            // cleared again in OnNavigatedFrom, so a later page never calls into this one.
-            App.BackPressedAction = HandleBackPressed;
 
 
 
@@ -208,6 +215,7 @@ namespace MKey.View
             {
                 // The page is opened only after a successful login. A failed login leaves the
                 // password prompt visible so the user can try again.
+                loginGrid.Visibility = Windows.UI.Xaml.Visibility.Collapsed;
                 await this.GotoWeb(bindingAccountData, gameInfoModel, featureid);
             }
             else
