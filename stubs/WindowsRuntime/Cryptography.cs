@@ -29,7 +29,6 @@ namespace Windows.Security.Cryptography
         public static IBuffer DecodeFromBase64String(string value) { return new Windows.Storage.Streams.Buffer(Convert.FromBase64String(value)); }
         public static string EncodeToBase64String(IBuffer buffer) { return Convert.ToBase64String(Bytes(buffer)); }
         public static string EncodeToHexString(IBuffer buffer) { return Convert.ToHexString(Bytes(buffer)).ToLowerInvariant(); }
-        public static uint GenerateRandomNumber() { return BitConverter.ToUInt32(RandomNumberGenerator.GetBytes(4), 0); }
         public static IBuffer GenerateRandom(uint length) { return new Windows.Storage.Streams.Buffer(RandomNumberGenerator.GetBytes((int)length)); }
 
         internal static byte[] Bytes(IBuffer buffer) { return buffer == null ? null : ((Windows.Storage.Streams.Buffer)buffer).Bytes; }

@@ -107,8 +107,8 @@ namespace MKey.View
             else
             {
                 // The title is set and the feature id worked out now, so that login_Click can use
-                // it after the password is entered. If there is neither a feature nor a tile name, it stays
-                // null.
+                // it after the password is entered. If there is neither a feature nor a tile name,
+                // it stays null.
                 if (feature != null)
                 {
                     title.Text = feature.View_title;
