@@ -1,7 +1,7 @@
 using Windows.Security.Cryptography;
 using Windows.Security.Cryptography.Core;
 
-namespace NxY8ycK6c6OMftvtOp
+namespace RendaRa.Encryption
 {
     /// <summary>
     /// AES with a 16, 24 or 32 byte key. With pkcs7 false the data must already fill whole

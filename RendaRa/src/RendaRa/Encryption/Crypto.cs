@@ -2,8 +2,6 @@ using System;
 
 using System.Text;
 
-using NxY8ycK6c6OMftvtOp;
-using J3d84ZjIRaZpZ6Bttu;
 using Activation;
 using System.Runtime.CompilerServices;
 
@@ -74,7 +72,7 @@ namespace RendaRa.Encryption
         {
             String cl = str;
             String pwd = "";
-            var md5 = cHfbjf5nmFms9gMy8h.Md5Service.Create();
+            var md5 = Md5Service.Create();
             var s = md5.ComputeHash(Encoding.UTF8.GetBytes(cl));
             for (int i = 0; i < s.Length; i++)
             {

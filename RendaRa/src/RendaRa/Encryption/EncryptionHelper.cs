@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using NxY8ycK6c6OMftvtOp;
 using System.IO;
 using System.Runtime.CompilerServices;
 using Endianness;
@@ -26,7 +25,7 @@ namespace RendaRa.Encryption
                 token = token + item.Key + "=" + item.Value;
             }
             token = token + time;
-            token = cHfbjf5nmFms9gMy8h.Md5Service.GetMd5Hex(token);
+            token = Md5Service.GetMd5Hex(token);
             return token;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]

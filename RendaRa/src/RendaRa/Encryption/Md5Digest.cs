@@ -1,6 +1,6 @@
 using Activation;
 
-namespace J3d84ZjIRaZpZ6Bttu
+namespace RendaRa.Encryption
 {
     /// <summary>
     /// MD5 through the WinRT hash provider.
@@ -12,15 +12,12 @@ namespace J3d84ZjIRaZpZ6Bttu
             return ActivationHelper.ComputeMd5(data);
         }
     }
-}
 
-namespace cHfbjf5nmFms9gMy8h
-{
     internal static class Md5Service
     {
-        public static J3d84ZjIRaZpZ6Bttu.Md5Digest Create()
+        public static Md5Digest Create()
         {
-            return new J3d84ZjIRaZpZ6Bttu.Md5Digest();
+            return new Md5Digest();
         }
 
         /// <summary>
@@ -28,7 +25,7 @@ namespace cHfbjf5nmFms9gMy8h
         /// </summary>
         public static string GetMd5Hex(string text)
         {
-            return RendaRa.Encryption.Crypto.MD5Str32(text);
+            return Crypto.MD5Str32(text);
         }
     }
 }
