@@ -1,9 +1,6 @@
 using System.Net;
 using System.Threading.Tasks;
-using App.Configuration;
 using HttpApi;
-using Navigation;
-using Preferences;
 using RendaRa;
 using RendaRa.Encryption;
 using RendaRa.Model;
@@ -40,35 +37,35 @@ namespace AccountApi
 
         #region 设备注册
         /// <summary>
-        /// IsEnabled: the device was registered; FirstKey: URS device id; SecondKey: its key (hex);
-        /// ThirdKey: the error text.
+        /// IsSuccess: the device was registered; UrsDeviceId and UrsKey (hex): what it was given;
+        /// ErroString: the error text.
         /// </summary>
-        public async Task<PreferenceStore> FetchSettingsAsync()
+        public async Task<UrsDeviceResult> InitDeviceAsync()
         {
             HttpResult result = await new HttpApiClient().SendRequestAsync(Setting.UrsInitDevice, HttpMethod.HttpMethod.Post);
 
-            PreferenceStore store = new PreferenceStore();
+            UrsDeviceResult device = new UrsDeviceResult();
             if (result.ResultCode != ResultCode.OK)
             {
-                store.SetThirdKey(NetworkErroString);
-                return store;
+                device.SetErroString(NetworkErroString);
+                return device;
             }
             JBaseModel json = new JBaseModel(result.Data);
-            store.SetIsEnabled(json.Code_Json == 0);
-            store.SetFirstKey(json.JsonObjectModel.GetNamedString("urs_device_id", ""));
-            store.SetSecondKey(json.JsonObjectModel.GetNamedString("urs_key", ""));
-            store.SetThirdKey(json.Info);
-            return store;
+            device.SetIsSuccess(json.Code_Json == 0);
+            device.SetUrsDeviceId(json.JsonObjectModel.GetNamedString("urs_device_id", ""));
+            device.SetUrsKey(json.JsonObjectModel.GetNamedString("urs_key", ""));
+            device.SetErroString(json.Info);
+            return device;
         }
         #endregion
 
         #region 账号登录
         /// <summary>
         /// The account and password MD5 travel encrypted with the device key (AES, PKCS#7).
-        /// IsActive: logged in, Target.Token the login token; IsVisible: the device id or key was
-        /// refused; Title: the error text.
+        /// IsSuccess: logged in, Token the login token; IsDeviceInvalid: the device id or key was
+        /// refused; ErroString: the error text.
         /// </summary>
-        public async Task<NavigationState> LoginAsync(string deviceId, string urs, string passwordMd5, string eas)
+        public async Task<UrsLoginResult> LoginAsync(string deviceId, string urs, string passwordMd5, string eas)
         {
             HttpApiClient http = new HttpApiClient();
             http.SetParameter("urs_device_id", deviceId);
@@ -76,18 +73,18 @@ namespace AccountApi
             http.SetParameter("params", CryptographicBuffer.EncodeToHexString(CryptographicBuffer.CreateFromByteArray(loginParams)));
             HttpResult result = await http.SendRequestAsync(Setting.UrsLogin, HttpMethod.HttpMethod.Post);
 
-            NavigationState state = new NavigationState();
+            UrsLoginResult login = new UrsLoginResult();
             if (result.ResultCode != ResultCode.OK)
             {
-                state.SetTitle(NetworkErroString);
-                return state;
+                login.SetErroString(NetworkErroString);
+                return login;
             }
             JBaseModel json = new JBaseModel(result.Data);
-            state.SetIsActive(json.Code_Json == 0);
-            state.SetIsVisible(json.Code_Json == DeviceInvalid);
-            state.SetTitle(json.Info);
-            state.SetTarget(new AppSettings() { Token = json.JsonObjectModel.GetNamedString("token", "") });
-            return state;
+            login.SetIsSuccess(json.Code_Json == 0);
+            login.SetIsDeviceInvalid(json.Code_Json == DeviceInvalid);
+            login.SetErroString(json.Info);
+            login.SetToken(json.JsonObjectModel.GetNamedString("token", ""));
+            return login;
         }
         #endregion
     }

@@ -5,8 +5,6 @@ using System.Threading.Tasks;
 using Windows.Security.Cryptography.Core;
 using Windows.Storage.Streams;
 using AccountApi;
-using Navigation;
-using Preferences;
 
 namespace RendaRa.Tasks
 {
@@ -29,56 +27,56 @@ namespace RendaRa.Tasks
                 // Both are then saved together, so later loads of both keys find a value.
                 if (!StorageSettingHelper.Exist(StorageSettingHelper.UrsDeviceId_Key) || !StorageSettingHelper.Exist(StorageSettingHelper.UrsEAS_Key))
                 {
-                    PreferenceStore resultModel = await AuthClient.GetInstance().FetchSettingsAsync();
-                    if (resultModel.GetIsEnabled())
+                    UrsDeviceResult resultModel = await AuthClient.GetInstance().InitDeviceAsync();
+                    if (resultModel.GetIsSuccess())
                     {
-                        StorageSettingHelper.Save(StorageSettingHelper.UrsDeviceId_Key, resultModel.GetFirstKey());
-                        StorageSettingHelper.Save(StorageSettingHelper.UrsEAS_Key, resultModel.GetSecondKey());
+                        StorageSettingHelper.Save(StorageSettingHelper.UrsDeviceId_Key, resultModel.GetUrsDeviceId());
+                        StorageSettingHelper.Save(StorageSettingHelper.UrsEAS_Key, resultModel.GetUrsKey());
                     }
                     else
                     {
-                        // If fetching the settings is not enabled, the call fails with GetThirdKey
-                        // as the message and no login is attempted.
-                        return new SimpleTaskResult() { IsSuccess = false, ErroString = resultModel.GetThirdKey() };
+                        // If the device is not registered, the call fails with its error text and
+                        // no login is attempted.
+                        return new SimpleTaskResult() { IsSuccess = false, ErroString = resultModel.GetErroString() };
                     }
                 }
 
                 //判断
-                NavigationState responenModel = await AuthClient.GetInstance().LoginAsync(
+                UrsLoginResult responenModel = await AuthClient.GetInstance().LoginAsync(
                     StorageSettingHelper.Load(StorageSettingHelper.UrsDeviceId_Key).ToString(),
                     urs, urs_password,
                     StorageSettingHelper.Load(StorageSettingHelper.UrsEAS_Key).ToString());
 
-                // When the login is refused but GetIsVisible is set, the stored device id and key
-                // are refetched and overwritten, then the login is tried exactly once more. A
+                // When the login is refused because the device is invalid, the stored device id and
+                // key are refetched and overwritten, then the login is tried exactly once more. A
                 // second refusal falls through to the failure result below.
-                if (!responenModel.GetIsActive() && responenModel.GetIsVisible())
+                if (!responenModel.GetIsSuccess() && responenModel.GetIsDeviceInvalid())
                 {
-                    PreferenceStore resultModel = await AuthClient.GetInstance().FetchSettingsAsync();
-                    if (resultModel.GetIsEnabled())
+                    UrsDeviceResult resultModel = await AuthClient.GetInstance().InitDeviceAsync();
+                    if (resultModel.GetIsSuccess())
                     {
-                        StorageSettingHelper.Save(StorageSettingHelper.UrsDeviceId_Key, resultModel.GetFirstKey());
-                        StorageSettingHelper.Save(StorageSettingHelper.UrsEAS_Key, resultModel.GetSecondKey());
+                        StorageSettingHelper.Save(StorageSettingHelper.UrsDeviceId_Key, resultModel.GetUrsDeviceId());
+                        StorageSettingHelper.Save(StorageSettingHelper.UrsEAS_Key, resultModel.GetUrsKey());
                        // The retry passes the freshly fetched values directly rather than
                        // reloading them from storage. They are the same values just saved.
-                       responenModel = await AuthClient.GetInstance().LoginAsync(resultModel.GetFirstKey(), urs, urs_password, resultModel.GetSecondKey());
+                       responenModel = await AuthClient.GetInstance().LoginAsync(resultModel.GetUrsDeviceId(), urs, urs_password, resultModel.GetUrsKey());
                     }
                     else
                     {
-                        return new SimpleTaskResult() { IsSuccess = false, ErroString = resultModel.GetThirdKey() };
+                        return new SimpleTaskResult() { IsSuccess = false, ErroString = resultModel.GetErroString() };
                     }
                 }
 
-                if (responenModel.GetIsActive())    //ok
+                if (responenModel.GetIsSuccess())    //ok
                 {
                     // The token is stored against this urs only after a successful login. Failure
                     // paths leave any earlier token untouched.
-                    await AppDatas.SaveLoginUrsToken(urs, responenModel.GetTarget().Token);
+                    await AppDatas.SaveLoginUrsToken(urs, responenModel.GetToken());
                     return new SimpleTaskResult() { IsSuccess = true };
                 }
-                // Covers both a refused first login and a refused retry. GetTitle carries the
+                // Covers both a refused first login and a refused retry. GetErroString carries the
                 // message shown to the caller.
-                return new SimpleTaskResult() { IsSuccess = false, ErroString = responenModel.GetTitle() };
+                return new SimpleTaskResult() { IsSuccess = false, ErroString = responenModel.GetErroString() };
             }
             catch (Exception ex)
             {
@@ -114,41 +112,41 @@ namespace RendaRa.Tasks
                 // that has never logged in.
                 if (!StorageSettingHelper.Exist(StorageSettingHelper.UrsDeviceId_Key) || !StorageSettingHelper.Exist(StorageSettingHelper.UrsEAS_Key))
                 {
-                    PreferenceStore resultModel = await AuthClient.GetInstance().FetchSettingsAsync();
-                    if (resultModel.GetIsEnabled())
+                    UrsDeviceResult resultModel = await AuthClient.GetInstance().InitDeviceAsync();
+                    if (resultModel.GetIsSuccess())
                     {
-                        StorageSettingHelper.Save(StorageSettingHelper.UrsDeviceId_Key, resultModel.GetFirstKey());
-                        StorageSettingHelper.Save(StorageSettingHelper.UrsEAS_Key, resultModel.GetSecondKey());
+                        StorageSettingHelper.Save(StorageSettingHelper.UrsDeviceId_Key, resultModel.GetUrsDeviceId());
+                        StorageSettingHelper.Save(StorageSettingHelper.UrsEAS_Key, resultModel.GetUrsKey());
                     }
                     else
                     {
-                        return new SimpleTaskResult<JBind>() { IsSuccess = false, ErroString = resultModel.GetThirdKey() };
+                        return new SimpleTaskResult<JBind>() { IsSuccess = false, ErroString = resultModel.GetErroString() };
                     }
                 }
                 //判断
-                NavigationState responenModel = await AuthClient.GetInstance().LoginAsync(
+                UrsLoginResult responenModel = await AuthClient.GetInstance().LoginAsync(
                     StorageSettingHelper.Load(StorageSettingHelper.UrsDeviceId_Key).ToString(),
                     urs, urs_password,
                     StorageSettingHelper.Load(StorageSettingHelper.UrsEAS_Key).ToString());
 
                 // Same single retry with refreshed keys as in UrsLogin.
-                if (!responenModel.GetIsActive() && responenModel.GetIsVisible())
+                if (!responenModel.GetIsSuccess() && responenModel.GetIsDeviceInvalid())
                 {
-                    PreferenceStore resultModel = await AuthClient.GetInstance().FetchSettingsAsync();
-                    if (resultModel.GetIsEnabled())
+                    UrsDeviceResult resultModel = await AuthClient.GetInstance().InitDeviceAsync();
+                    if (resultModel.GetIsSuccess())
                     {
-                        StorageSettingHelper.Save(StorageSettingHelper.UrsDeviceId_Key, resultModel.GetFirstKey());
-                        StorageSettingHelper.Save(StorageSettingHelper.UrsEAS_Key, resultModel.GetSecondKey());
-                        responenModel = await AuthClient.GetInstance().LoginAsync(resultModel.GetFirstKey(), urs, urs_password, resultModel.GetSecondKey());
+                        StorageSettingHelper.Save(StorageSettingHelper.UrsDeviceId_Key, resultModel.GetUrsDeviceId());
+                        StorageSettingHelper.Save(StorageSettingHelper.UrsEAS_Key, resultModel.GetUrsKey());
+                        responenModel = await AuthClient.GetInstance().LoginAsync(resultModel.GetUrsDeviceId(), urs, urs_password, resultModel.GetUrsKey());
                     }
                     else
                     {
-                        return new SimpleTaskResult<JBind>() { IsSuccess = false, ErroString = resultModel.GetThirdKey() };
+                        return new SimpleTaskResult<JBind>() { IsSuccess = false, ErroString = resultModel.GetErroString() };
                     }
                 }
                 // The bind request is sent only after a login succeeds, because it needs the token
                 // from that login.
-                if (responenModel.GetIsActive())    //ok
+                if (responenModel.GetIsSuccess())    //ok
                 {
                     // The device id is reloaded here, so it is whichever value was last saved,
                     // including one saved by the retry.
@@ -156,7 +154,7 @@ namespace RendaRa.Tasks
                         sn.ToString(),
                         urs,
                         StorageSettingHelper.Load(StorageSettingHelper.UrsDeviceId_Key).ToString(),
-                        responenModel.GetTarget().Token,
+                        responenModel.GetToken(),
                         bind_type,
                         ekey_otp,
                         urs_password,
@@ -169,13 +167,13 @@ namespace RendaRa.Tasks
                     // login followed by a failed bind stores nothing.
                     if (commonResult.IsSuccess)
                     {
-                        await AppDatas.SaveLoginUrsToken(urs, responenModel.GetTarget().Token);
+                        await AppDatas.SaveLoginUrsToken(urs, responenModel.GetToken());
                     }
                     // JsonModel is passed through even when the bind fails, so callers must check
                     // IsSuccess before using it.
                     return new SimpleTaskResult<JBind>(commonResult, resultModel.JsonModel);
                 }
-                return new SimpleTaskResult<JBind>() { IsSuccess = false, ErroString = responenModel.GetTitle() };
+                return new SimpleTaskResult<JBind>() { IsSuccess = false, ErroString = responenModel.GetErroString() };
             }
             catch (Exception ex)
             {

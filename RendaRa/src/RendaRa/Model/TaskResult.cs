@@ -3,7 +3,6 @@ using System.Threading.Tasks;
 using Windows.UI.Popups;
 using Windows.UI.Xaml.Controls;
 using RendaRa.Data;
-using App.Configuration;
 
 namespace RendaRa.Model
 {
@@ -122,112 +121,112 @@ namespace RendaRa.Model
 
         public bool IsServiceTime { get; set; }
     }
-}
 
-namespace Preferences
-{
-    internal class PreferenceStore
+    /// <summary>
+    /// The URS device registration: its id and key, or the error text.
+    /// </summary>
+    internal class UrsDeviceResult
     {
-        private string firstKey;
+        private string ursDeviceId;
 
-        private string secondKey;
+        private string ursKey;
 
-        private string thirdKey;
+        private string erroString;
 
-        private bool isEnabled;
+        private bool isSuccess;
 
-        public bool GetIsEnabled()
+        public bool GetIsSuccess()
         {
-            return isEnabled;
+            return isSuccess;
         }
 
-        public void SetIsEnabled(bool value)
+        public void SetIsSuccess(bool value)
         {
-            isEnabled = value;
+            isSuccess = value;
         }
 
-        public string GetFirstKey()
+        public string GetUrsDeviceId()
         {
-            return firstKey;
+            return ursDeviceId;
         }
 
-        public void SetFirstKey(string value)
+        public void SetUrsDeviceId(string value)
         {
-            firstKey = value;
+            ursDeviceId = value;
         }
 
-        public string GetSecondKey()
+        public string GetUrsKey()
         {
-            return secondKey;
+            return ursKey;
         }
 
-        public void SetSecondKey(string value)
+        public void SetUrsKey(string value)
         {
-            secondKey = value;
+            ursKey = value;
         }
 
-        public string GetThirdKey()
+        public string GetErroString()
         {
-            return thirdKey;
+            return erroString;
         }
 
-        public void SetThirdKey(string value)
+        public void SetErroString(string value)
         {
-            thirdKey = value;
+            erroString = value;
         }
     }
-}
 
-namespace Navigation
-{
-    internal class NavigationState
+    /// <summary>
+    /// The URS login: its token, or the error text and whether the device was refused.
+    /// </summary>
+    internal class UrsLoginResult
     {
-        private bool isVisible;
+        private bool isDeviceInvalid;
 
-        private bool isActive;
+        private bool isSuccess;
 
-        private string title;
+        private string erroString;
 
-        private AppSettings target;
+        private string token;
 
-        public bool GetIsActive()
+        public bool GetIsSuccess()
         {
-            return isActive;
+            return isSuccess;
         }
 
-        public void SetIsActive(bool value)
+        public void SetIsSuccess(bool value)
         {
-            isActive = value;
+            isSuccess = value;
         }
 
-        public bool GetIsVisible()
+        public bool GetIsDeviceInvalid()
         {
-            return isVisible;
+            return isDeviceInvalid;
         }
 
-        public void SetIsVisible(bool value)
+        public void SetIsDeviceInvalid(bool value)
         {
-            isVisible = value;
+            isDeviceInvalid = value;
         }
 
-        public string GetTitle()
+        public string GetErroString()
         {
-            return title;
+            return erroString;
         }
 
-        public void SetTitle(string value)
+        public void SetErroString(string value)
         {
-            title = value;
+            erroString = value;
         }
 
-        public AppSettings GetTarget()
+        public string GetToken()
         {
-            return target;
+            return token;
         }
 
-        public void SetTarget(AppSettings value)
+        public void SetToken(string value)
         {
-            target = value;
+            token = value;
         }
     }
 }
