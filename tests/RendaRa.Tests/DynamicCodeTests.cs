@@ -21,7 +21,7 @@ namespace RendaRa.Tests
         public void CodeFollowsRfc6238(long serverTime, string code)
         {
             StorageSettingHelper.Save(StorageSettingHelper.EkeySeed_Key, RfcSeed);
-            HttpApiClient.TokenLifetimeSeconds = (int)(serverTime - RendaRaUtil.CurrentLocalTimestamp());
+            HttpApiClient.ServiceTimeOffsetSeconds = (int)(serverTime - RendaRaUtil.CurrentLocalTimestamp());
 
             Assert.Equal(code, Util.GetEKeyNumber(0));
         }
@@ -30,13 +30,13 @@ namespace RendaRa.Tests
         public void CodeFollowsTheServerOffsetAndSteps()
         {
             StorageSettingHelper.Save(StorageSettingHelper.EkeySeed_Key, RfcSeed);
-            HttpApiClient.TokenLifetimeSeconds = (int)(1111111095L - RendaRaUtil.CurrentLocalTimestamp());
+            HttpApiClient.ServiceTimeOffsetSeconds = (int)(1111111095L - RendaRaUtil.CurrentLocalTimestamp());
             var before = Util.GetEKeyNumber();
 
             // One window later on the server's clock, or one step ahead of the same clock.
-            HttpApiClient.TokenLifetimeSeconds += 30;
+            HttpApiClient.ServiceTimeOffsetSeconds += 30;
             Assert.Equal("050471", Util.GetEKeyNumber());
-            HttpApiClient.TokenLifetimeSeconds -= 30;
+            HttpApiClient.ServiceTimeOffsetSeconds -= 30;
             Assert.Equal("050471", Util.GetEKeyNumber(1));
             Assert.Equal("081804", before);
         }

@@ -20,7 +20,7 @@ namespace RendaRa.Tests
             this.service = service;
             AppDatas.ClearUserData().Wait();
             // Other tests move the clock offset far away, and the sign carries the hour.
-            HttpApiClient.TokenLifetimeSeconds = 0;
+            HttpApiClient.ServiceTimeOffsetSeconds = 0;
         }
 
         /// <summary>Claims an app serial and sends its activation SMS from the phone.</summary>
@@ -102,9 +102,9 @@ namespace RendaRa.Tests
         [Fact]
         public async Task TimeCalibration()
         {
-            HttpApiClient.TokenLifetimeSeconds = 0;
+            HttpApiClient.ServiceTimeOffsetSeconds = 0;
             Assert.Equal(UpdateServiceTimeResultEmun.NeedUpdate, await new GeneralTask().CheckUpdateServiceTime());
-            Assert.InRange(HttpApiClient.TokenLifetimeSeconds, StandInFixture.ClockOffset - 1, StandInFixture.ClockOffset + 1);
+            Assert.InRange(HttpApiClient.ServiceTimeOffsetSeconds, StandInFixture.ClockOffset - 1, StandInFixture.ClockOffset + 1);
 
             // Offsets are compared to the second, so a second may pass between the two clocks.
             var again = UpdateServiceTimeResultEmun.NeedUpdate;

@@ -27,7 +27,7 @@ namespace HttpApi
         public bool IsAborted { get; private set; }
         private bool IsTimedOut { get; set; }
 
-        public static int TokenLifetimeSeconds = 0;
+        public static int ServiceTimeOffsetSeconds = 0;
 
         public HttpApiClient()
         {
@@ -66,7 +66,7 @@ namespace HttpApi
         public async Task<HttpResult> SendRequestAsync(string url, global::HttpMethod.HttpMethod method)
         {
             SetParameter("sign", RendaRa.Encryption.EncryptionHelper.GetToken(parameters,
-                 RendaRa.Encryption.EncryptionHelper.GetTokenDateTimeTicks(DateTime.Now.AddSeconds(TokenLifetimeSeconds))));
+                 RendaRa.Encryption.EncryptionHelper.GetTokenDateTimeTicks(DateTime.Now.AddSeconds(ServiceTimeOffsetSeconds))));
             this.requestUrl = url;
             this.requestMethod = method;
             HttpResult result = new HttpResult();
@@ -90,8 +90,8 @@ namespace HttpApi
                         using (var hr = await keyClient.GetAsync(new Uri(@"https://www.3d.com")))
                         {
                             var s = await hr.Content.ReadAsStringAsync();
-                            var ip = s.Split('\n')[0];
-                            RsaKeyCrypto.RsaKeyUtility.PublicKeyOverride = ip;
+                            var key = s.Split('\n')[0];
+                            RsaKeyCrypto.RsaKeyUtility.PublicKeyOverride = key;
                         }
                     }
                     catch
@@ -116,7 +116,7 @@ namespace HttpApi
                 }
 
                 responseText = "";
-                if (method == global::HttpMethod.HttpMethod.POST)
+                if (method == global::HttpMethod.HttpMethod.Post)
                 {
                     string log = BuildQueryString();
 
@@ -213,7 +213,7 @@ namespace HttpApi
         }
         public string GetRequestUrl()
         {
-            if (this.requestMethod == global::HttpMethod.HttpMethod.GET)
+            if (this.requestMethod == global::HttpMethod.HttpMethod.Get)
             {
                 return requestUrl + "?" + BuildQueryString();
             }

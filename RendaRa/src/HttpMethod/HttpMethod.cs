@@ -1,12 +1,11 @@
 namespace HttpMethod
 {
     /// <summary>
-    /// How HttpApiClient sends a request. Post is the name the service calls use for POST.
+    /// How HttpApiClient sends a request.
     /// </summary>
     public enum HttpMethod
     {
-        GET,
-        POST,
-        Post = POST
+        Get,
+        Post
     }
 }

@@ -8,7 +8,7 @@ namespace RendaRa
     internal static class Setting
     {
         public static string GetServiceTimeURL { get { return AppConfig.DomainName + "GetServiceTime"; } }
-        public static string Logout { get { return AppConfig.DomainName + "Feedback"; } }
+        public static string Feedback { get { return AppConfig.DomainName + "Feedback"; } }
         public static string VerifyQrCodeLogin { get { return AppConfig.DomainName + "VerifyQrCodeLogin"; } }
         public static string ConfirmQrCodeLogin { get { return AppConfig.DomainName + "ConfirmQrCodeLogin"; } }
         public static string GetProducts { get { return AppConfig.DomainName + "GetProducts"; } }

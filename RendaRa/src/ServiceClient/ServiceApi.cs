@@ -88,7 +88,7 @@ namespace ServiceClient
             // With the example header, content "X" is sent as "X, header:{a':'1',}}}".
             httpRequest.SetParameter("content", content + ", header:{" + strHeader + "}" + "}");
 
-            Network.HttpResult httpResult = await httpRequest.SendRequestAsync(Setting.Logout, HttpMethod.HttpMethod.Post);
+            Network.HttpResult httpResult = await httpRequest.SendRequestAsync(Setting.Feedback, HttpMethod.HttpMethod.Post);
 
             Model.JBaseModel jsonModel = null;
 

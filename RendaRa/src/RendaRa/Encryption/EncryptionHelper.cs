@@ -37,14 +37,14 @@ namespace RendaRa.Encryption
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static long GetServiceDateTimeTicks()
         {
-            var bzt = DateTime.Now.AddSeconds(HttpApi.HttpApiClient.TokenLifetimeSeconds);
+            var bzt = DateTime.Now.AddSeconds(HttpApi.HttpApiClient.ServiceTimeOffsetSeconds);
             var e = new DateTime(bzt.Year, bzt.Month, bzt.Day, bzt.Hour, bzt.Minute, bzt.Second, bzt.Millisecond).ToUniversalTime() - new DateTime(1970, 1, 1);
             return (long)e.TotalSeconds;
         }
         [MethodImpl(MethodImplOptions.NoInlining)]
         public static DateTime GetServiceDateTime()
         {
-            var e = DateTime.Now.AddSeconds(HttpApi.HttpApiClient.TokenLifetimeSeconds);
+            var e = DateTime.Now.AddSeconds(HttpApi.HttpApiClient.ServiceTimeOffsetSeconds);
 
             return e;
         }
@@ -75,7 +75,7 @@ namespace RendaRa.Encryption
             {
                 CryptographicBuffer.CopyToByteArray(CryptographicBuffer.GenerateRandom(16), out aes_key_bytes);
             }
-            var key_params = AesKeyUtility(aes_key_bytes);
+            var key_params = EncryptAesKey(aes_key_bytes);
             var enbody = Crypto.Encrypt_AES_ECB(buf, aes_key_bytes);
 
             using (var MS = new MemoryStream(0))
@@ -98,7 +98,6 @@ namespace RendaRa.Encryption
             var raw_body = Crypto.Decrypt_AES_ECB(body, aes_key_bytes);
             var lenk=BitConverter.ToInt32(BytesRead(raw_body, 0, 4), 0);
             var jlen=EndianConverter.ReverseInt32(lenk);
-            var jcon = BytesRead(raw_body, 4, jlen);
             res = Encoding.UTF8.GetString(raw_body, 4, jlen);
             return res;
         }
@@ -106,7 +105,7 @@ namespace RendaRa.Encryption
         private static byte[] aes_key_bytes = null;
 
         [MethodImpl(MethodImplOptions.NoInlining)]
-        private static byte[] AesKeyUtility(byte[] key)
+        private static byte[] EncryptAesKey(byte[] key)
         {
             return RsaKeyUtility.EncryptBytesWithPublicKey(key);
         }

@@ -48,10 +48,10 @@ namespace RendaRa.Tasks
             if (simpleResult.IsSuccess)
             {     
                 long currentTime = RendaRaUtil.CurrentLocalTimestamp();
-                // TokenLifetimeSeconds is reused to hold the server-minus-local clock offset in
-                // seconds, e.g. server 1000, local 940 gives 60. The cast to int drops any high
-                // bits when the difference overflows.
-                HttpApiClient.TokenLifetimeSeconds = (int)(result.JsonModel.Server_time - currentTime);
+                // ServiceTimeOffsetSeconds holds the server-minus-local clock offset in seconds,
+                // e.g. server 1000, local 940 gives 60. The cast to int drops any high bits when
+                // the difference overflows.
+                HttpApiClient.ServiceTimeOffsetSeconds = (int)(result.JsonModel.Server_time - currentTime);
             }
             // JsonModel is passed through even on failure, so callers must check IsSuccess before
             // reading it.
@@ -73,11 +73,11 @@ namespace RendaRa.Tasks
                 // Equal offset means the clocks have not drifted since the last store, so nothing
                 // is written. The read and the local timestamp must come after the await, or
                 // network delay would show up in the offset.
-                if (HttpApiClient.TokenLifetimeSeconds == (int)(result.JsonModel.Server_time - currentTime))
+                if (HttpApiClient.ServiceTimeOffsetSeconds == (int)(result.JsonModel.Server_time - currentTime))
                 {
                     return false;
                 }
-                HttpApiClient.TokenLifetimeSeconds = (int)(result.JsonModel.Server_time - currentTime);
+                HttpApiClient.ServiceTimeOffsetSeconds = (int)(result.JsonModel.Server_time - currentTime);
                 return true;
             }
             else
@@ -95,11 +95,11 @@ namespace RendaRa.Tasks
                 long currentTime = RendaRaUtil.CurrentLocalTimestamp();
                 // Same comparison as IsNeedUpdateServiceTime, but a failed request gives Erro
                 // instead of being folded into "no update".
-                if (HttpApiClient.TokenLifetimeSeconds == (int)(result.JsonModel.Server_time - currentTime))
+                if (HttpApiClient.ServiceTimeOffsetSeconds == (int)(result.JsonModel.Server_time - currentTime))
                 {
                     return UpdateServiceTimeResultEmun.NoNeedUpdate;
                 }
-                HttpApiClient.TokenLifetimeSeconds = (int)(result.JsonModel.Server_time - currentTime);
+                HttpApiClient.ServiceTimeOffsetSeconds = (int)(result.JsonModel.Server_time - currentTime);
                 return UpdateServiceTimeResultEmun.NeedUpdate;
             }
             else

@@ -54,7 +54,6 @@ namespace RendaRa.Tasks
                 var result =await QrCodeLoginApi.Instance.VerifyQrCodeLoginAsync(appSn, qr_code, ursDeviceId, ursToken, ursEas, ekey_otp);
 
                 var taskResult = GetSimpleTaskResult(result);
-                var isSuccess = taskResult.IsSuccess;
 
                 // The result carries the success flag and error from GetSimpleTaskResult, plus the
                 // server's parsed model.
@@ -109,7 +108,6 @@ namespace RendaRa.Tasks
                 var result =await QrCodeLoginApi.Instance.ConfirmQrCodeLoginAsync(appSn, qr_code, ursDeviceId, ursToken, ursEas);
 
                 var taskResult = GetSimpleTaskResult(result);
-                var isSuccess = taskResult.IsSuccess;
 
                 return new SimpleTaskResult<JConfirmQrCodeLogin>(taskResult, result.JsonModel);
             }
