@@ -33,7 +33,7 @@ namespace RendaRa.Tests
             Environment.SetEnvironmentVariable("RENDARA_SERVICE_URL", Address);
             Environment.SetEnvironmentVariable("RENDARA_SERVICE_KEY", key);
             Bootstrap.Bootstrapper.Initialize();
-            Network2.AppConfig.DomainName = Address;
+            ClaimApi.AppConfig.DomainName = Address;
             RsaKeyCrypto.RsaKeyUtility.PublicKeyOverride = key;
         }
 

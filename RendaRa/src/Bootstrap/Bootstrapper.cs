@@ -30,7 +30,7 @@ namespace Bootstrap
 #endif
             if (!String.IsNullOrEmpty(address))
             {
-                Network2.AppConfig.DomainName = address.EndsWith("/") ? address : address + "/";
+                ClaimApi.AppConfig.DomainName = address.EndsWith("/") ? address : address + "/";
             }
             if (!String.IsNullOrEmpty(key))
             {

@@ -1,4 +1,4 @@
-using Network2;
+using ClaimApi;
 
 namespace RendaRa
 {

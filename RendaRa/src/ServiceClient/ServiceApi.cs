@@ -1,6 +1,6 @@
 using HttpApi;
 using RendaRa;
-using Network2;
+using ClaimApi;
 using System;
 using System.Threading.Tasks;
 using Model = RendaRa.Model;

@@ -1,6 +1,6 @@
 using RendaRa.Data;
 using RendaRa.Model;
-using Network2;
+using ClaimApi;
 using System;
 using System.Threading.Tasks;
 

@@ -5,7 +5,7 @@ using HttpApi;
 using RendaRa.Network;
 using RendaRa.Model;
 
-namespace Network2
+namespace ClaimApi
 {
     /// <summary>
     /// 认领检测

@@ -1,4 +1,4 @@
-namespace Network2
+namespace ClaimApi
 {
     /// <summary>
     /// 服务地址: the service base address, ending in "/". Bootstrapper sets it from the settings.
