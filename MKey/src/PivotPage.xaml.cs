@@ -40,8 +40,8 @@ namespace MKey
             this.InitializeComponent();
             // The account list and its loading are refreshed by messages on these tokens, and the
             // code and its bar by every rendered frame.
-            GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<object>(this, TokenHelper.BindingAccountData_ListView_Token, de);
-            GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<object>(this, TokenHelper.BindingAccountData_Loading_Token, df);
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<object>(this, TokenHelper.BindingAccountData_ListView_Token, RefreshBindingAccountList);
+            GalaSoft.MvvmLight.Messaging.Messenger.Default.Register<object>(this, TokenHelper.BindingAccountData_Loading_Token, ReloadMyInfo);
             CompositionTarget.Rendering += CompositionTarget_Rendering;
 
         }
@@ -54,7 +54,7 @@ namespace MKey
         /// If that account is gone, or nothing was selected, the first account becomes the
         /// selection. With no accounts the selection is cleared and the empty-state hint is shown.
         /// </summary>
-        private void de(object o)
+        private void RefreshBindingAccountList(object o)
         {
             DispatcherHelper.CheckBeginInvokeOnUI(async () =>
             {
@@ -106,7 +106,7 @@ namespace MKey
         /// Fetches account info from the server on the UI thread while the progress bar is shown.
         /// The result is not used here.
         /// </summary>
-        private void df(object o)
+        private void ReloadMyInfo(object o)
         {
             DispatcherHelper.CheckBeginInvokeOnUI(async () =>
             {
@@ -142,17 +142,13 @@ namespace MKey
 
                 this.ursNoneGrid.Width = this.ursPickerGrid.Width = 280;
             }
-            var b = "";
             // Asks once, so the first frame already shows a code; any other length (no seed
             // stored) leaves the field as it is.
-            if (b.Length != 6)
+            var b = Common.Util.GetEKeyNumber(0);
+            if (b.Length == 6)
             {
-                b = Common.Util.GetEKeyNumber(0);
-                if (b.Length == 6)
-                {
-                    var value = b[0] + " " + b[1] + " " + b[2] + " " + b[3] + " " + b[4] + " " + b[5];
-                    this.otpTB.Text = value;
-                }
+                var value = b[0] + " " + b[1] + " " + b[2] + " " + b[3] + " " + b[4] + " " + b[5];
+                this.otpTB.Text = value;
             }
             var datas = await ViewModelLocator.Main.GetBindingAccountData();
             this.accountLV.ItemsSource = datas;
@@ -165,27 +161,27 @@ namespace MKey
             // still running.
             lock (o)
             {
-                var n = RendaRa.Encryption.EncryptionHelper.GetServiceDateTime();
-                float n2 = n.Second;
-                float n3 = n.Millisecond;
+                var now = RendaRa.Encryption.EncryptionHelper.GetServiceDateTime();
+                float second = now.Second;
+                float millisecond = now.Millisecond;
                 // Folds the minute into two 30-second windows, so second 45 counts as 15 and
                 // second 30 as 0.
-                if (n2 >= 30f)
+                if (second >= 30f)
                 {
-                    n2 -= 30f;
+                    second -= 30f;
                 }
-                var n4 = 207f;
+                var barWidth = 207f;
                 // Progress through the current 30-second window as a fraction from 0 to 1.
                 // Example: at 12.5 s past the half minute, (12*1000 + 500) / 30000 = 0.4167, so
                 // the red bar is about 86 of its 207 units wide.
-                double n6 = (n2 * 1000 + n3) / 30000;
-                this.redRect.Width = (n6) * n4;
+                double progress = (second * 1000 + millisecond) / 30000;
+                this.redRect.Width = progress * barWidth;
                 // The code is refreshed on every frame during the first four seconds of each
                 // window, so a rollover lands quickly even if the clock jumps. Outside that span
                 // it is refreshed only when 30 seconds have passed since the last refresh.
-                if ((n2 * 1000 + n3) < 4000 || ((n - preGetOtpTime).TotalSeconds >= 30 && gettingOtp == false))
+                if ((second * 1000 + millisecond) < 4000 || ((now - preGetOtpTime).TotalSeconds >= 30 && gettingOtp == false))
                 {
-                    preGetOtpTime = n;
+                    preGetOtpTime = now;
                     gettingOtp = true;
                     // The display is changed only when exactly six digits come back; any other
                     // length leaves the previous code on screen.
@@ -201,7 +197,7 @@ namespace MKey
                 // stay in step with the bar and the digits shown here.
                 if (ViewModelLocator.Main.OtpChanggingAction != null)
                 {
-                    ViewModelLocator.Main.OtpChanggingAction(n6, this.otpTB.Text);
+                    ViewModelLocator.Main.OtpChanggingAction(progress, this.otpTB.Text);
                 }
             }
         }
@@ -649,24 +645,24 @@ namespace MKey
         }
         private void gameSpriteBt_Click(object sender, RoutedEventArgs e)
         {
-            var factor = (sender as Button).Tag as Feature;
-            GoToWebViewPage("游戏精灵", factor);
+            var feature = (sender as Button).Tag as Feature;
+            GoToWebViewPage("游戏精灵", feature);
         }
         private void toolBt_Click(object sender, RoutedEventArgs e)
         {
-            var factor = (sender as Button).Tag as Feature;
-            GoToWebViewPage("工具箱", factor);
+            var feature = (sender as Button).Tag as Feature;
+            GoToWebViewPage("工具箱", feature);
 
         }
         private void boxBt_Click(object sender, RoutedEventArgs e)
         {
-            var factor = (sender as Button).Tag as Feature;
-            GoToWebViewPage("百宝箱", factor);
+            var feature = (sender as Button).Tag as Feature;
+            GoToWebViewPage("百宝箱", feature);
         }
         private void roleBt_Click(object sender, RoutedEventArgs e)
         {
-            var factor = (sender as Button).Tag as Feature;
-            GoToWebViewPage("角色查询", factor);
+            var feature = (sender as Button).Tag as Feature;
+            GoToWebViewPage("角色查询", feature);
         }
         private void GoToWebViewPage(string tilename, Feature feature)
         {

@@ -242,7 +242,7 @@ namespace MKey.Controls
                 this.TargetPage.BottomAppBar.IsEnabled = (opening == false && ApplicationBarVisible_ == true);
         }
 
-        private void dd(object sender, object evt)
+        private void HideAnimation_Completed(object sender, object evt)
         {
             base.Visibility = Visibility.Collapsed;
         }

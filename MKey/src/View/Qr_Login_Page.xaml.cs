@@ -179,7 +179,8 @@ namespace MKey.View
 
         /// <summary>
         /// Each call creates a new MediaCapture, replacing the field, and routes the hardware back
-        /// key to di while it scans. A call whose capture is no longer the field's stops.
+        /// key to OnBackPressed while it scans. A call whose capture is no longer the field's
+        /// stops.
         /// </summary>
         public async void OpenCamera()
         {
@@ -190,7 +191,7 @@ namespace MKey.View
 
             string ExceptionString = "";
 
-            App.BackPressedAction = di;
+            App.BackPressedAction = OnBackPressed;
 
             try
             {
@@ -266,8 +267,8 @@ namespace MKey.View
                     await Task.Delay(500);
 
                     // Back is checked after every await because the back key only sets a flag
-                    // through di; navigation happens here so it never runs while a capture call is
-                    // in flight.
+                    // through OnBackPressed; navigation happens here so it never runs while a
+                    // capture call is in flight.
                     if (Back)
                     {
                         Frame.GoBack();
@@ -343,7 +344,7 @@ namespace MKey.View
             }
         }
 
-        private void di()
+        private void OnBackPressed()
         {
             Back = true;
         }
