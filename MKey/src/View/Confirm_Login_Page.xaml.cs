@@ -75,9 +75,9 @@ namespace MKey.View
                 }
                 else
                 {
-                    // Code 1 asks for the password again. The app bar is disabled so the user
+                    // TokenErro asks for the password again. The app bar is disabled so the user
                     // cannot confirm again while the password overlay is open.
-                    if (jSimpleTaskResult.Result.Code_Json == 1)
+                    if (jSimpleTaskResult.Result.Code_Json == (int)JConfirmQrCodeLogin.Code.TokenErro)
                     {
                         BottomAppBar.IsEnabled = false;
                         loginTitleTB.Text = "登录 " + bindingAccountData.Urs_Short;
@@ -116,16 +116,16 @@ namespace MKey.View
                     Util.HideProgress(control);
                     BottomAppBar.IsEnabled = true;
 
-                    // This reruns the confirmation. If it fails again with code 1, the overlay
+                    // This reruns the confirmation. If it fails again with TokenErro, the overlay
                     // reopens, so each retry needs another password entry.
                     Login();
                 }
                 else
                 {
                     Util.HideProgress(control);
-                    // Code 1 here keeps the password overlay up for another attempt, with the app
-                    // bar disabled; any other error gives the app bar back.
-                    if (rs.Result.Code_Json == 1)
+                    // TokenErro here keeps the password overlay up for another attempt, with the
+                    // app bar disabled; any other error gives the app bar back.
+                    if (rs.Result.Code_Json == (int)JVerifyQrCodeLogin.Code.TokenErro)
                     {
                         loginTitleTB.Text = "登录 " + bindingAccountData.Urs_Short;
                         loginGrid.Visibility = Visibility.Visible;

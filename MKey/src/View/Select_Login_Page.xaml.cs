@@ -111,7 +111,7 @@ namespace MKey.View
                     dic.Add("Qr", Qr);
                     Navigate(typeof(Confirm_Login_Page), dic);
                 }
-                else if (b.Result != null && b.Result.Code_Json == 1)
+                else if (b.Result != null && b.Result.Code_Json == (int)RendaRa.Model.JVerifyQrCodeLogin.Code.TokenErro)
                 {
                     // The app bar is disabled while the password panel covers the list and is
                     // enabled again on cancel or on successful verification; the add button must
@@ -166,9 +166,9 @@ namespace MKey.View
                     else
                     {
                         Util.HideProgress(showprogress);
-                        // Same Code_Json 1 rule as in login_Click: the password panel for this
+                        // Same TokenErro rule as in login_Click: the password panel for this
                         // account is shown instead of an error.
-                        if (verifyResult.Result != null && verifyResult.Result.Code_Json == 1)
+                        if (verifyResult.Result != null && verifyResult.Result.Code_Json == (int)RendaRa.Model.JVerifyQrCodeLogin.Code.TokenErro)
                         {
                             this.BottomAppBar.IsEnabled = false;
                             loginTitleTB.Text = "登录 " + bindingAccountData.Urs_Short;

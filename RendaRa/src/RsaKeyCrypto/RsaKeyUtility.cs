@@ -166,7 +166,7 @@ namespace RsaKeyCrypto
                 // length is 0x0122 = 290, plus 2 + 2 for tag and length bytes gives 294.
                 if ((buffer[index + 1] & 0x80) == 0x80)
                 {
-                    int count = (int)buffer[index + 1] & 0x7F;
+                    int count = buffer[index + 1] & 0x7F;
                     for (int i = 0; i < count; i++)
                     {
                         pos += (buffer[index + 2 + i] << (count - 1 - i) * 8);
@@ -176,7 +176,7 @@ namespace RsaKeyCrypto
                 else
                 {
                     // Short form: the length byte plus 2 header bytes, so 0x0D gives 15.
-                    pos = (int)buffer[index + 1] + 2;
+                    pos = buffer[index + 1] + 2;
                 }
             }
 

@@ -27,9 +27,9 @@ namespace RendaRa.Model
             }
             else
             {
-                // Code 65537 takes this branch even when onlyShowImportantErro is true, so it is
+                // InvalidAppSn takes this branch even when onlyShowImportantErro is true, so it is
                 // the one error that is always shown to the user.
-                if (JBaseModel.Code_Json == 65537)
+                if (JBaseModel.Code_Json == (int)JQueryAppState.Code.InvalidAppSn)
                 {
                     // User data is cleared before the dialog is awaited, so it is already gone
                     // while the message is on screen and before the page is notified.
