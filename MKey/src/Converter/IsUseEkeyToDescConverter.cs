@@ -11,7 +11,7 @@ using RendaRa.Data;
 
 namespace MKey.Converter
 {
-    public class IsUseEkeyToDescConvertercs : IValueConverter
+    public class IsUseEkeyToDescConverter : IValueConverter
     {
         /// <summary>
         /// The text names the action the button will take, which is the opposite of the current
