@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Text;
 
 namespace Endianness
@@ -10,7 +9,6 @@ namespace Endianness
     /// </summary>
     class EndianConverter
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] ReverseBytes(byte[] bytes)
         {
             // Swaps in place and returns the same array, so the caller's input is altered; an
@@ -28,7 +26,6 @@ namespace Endianness
             return bytes;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static short ReverseInt16(short value)
         {
             // Applying a Reverse method twice gives back the original value; for example, 0x1234
@@ -36,37 +33,31 @@ namespace Endianness
             return BitConverter.ToInt16(ReverseBytes(BitConverter.GetBytes(value)), 0);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ushort ReverseUInt16(ushort value)
         {
             return BitConverter.ToUInt16(ReverseBytes(BitConverter.GetBytes(value)), 0);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int ReverseInt32(int value)
         {
             return BitConverter.ToInt32(ReverseBytes(BitConverter.GetBytes(value)), 0);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static uint ReverseUInt32(uint value)
         {
             return BitConverter.ToUInt32(ReverseBytes(BitConverter.GetBytes(value)), 0);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static long ReverseInt64(long value)
         {
             return BitConverter.ToInt64(ReverseBytes(BitConverter.GetBytes(value)), 0);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ulong ReverseUInt64(ulong value)
         {
             return BitConverter.ToUInt64(ReverseBytes(BitConverter.GetBytes(value)), 0);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] GetReversedBytesInt16(short value)
         {
             // Gives the value's bytes in the opposite order to BitConverter.GetBytes, for writing
@@ -74,31 +65,26 @@ namespace Endianness
             return ReverseBytes(BitConverter.GetBytes(value));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] GetReversedBytesInt32(int value)
         {
             return ReverseBytes(BitConverter.GetBytes(value));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] GetReversedBytesUInt16(ushort value)
         {
             return ReverseBytes(BitConverter.GetBytes(value));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] GetReversedBytesUInt32(uint value)
         {
             return ReverseBytes(BitConverter.GetBytes(value));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] GetReversedBytesInt64(long value)
         {
             return ReverseBytes(BitConverter.GetBytes(value));
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] GetReversedBytesUInt64(ulong value)
         {
             return ReverseBytes(BitConverter.GetBytes(value));

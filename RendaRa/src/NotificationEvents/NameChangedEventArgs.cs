@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 
 namespace NotificationEvents
 {
@@ -9,12 +8,10 @@ namespace NotificationEvents
     internal class NameChangedEventArgs : EventArgs
     {
         private string strName;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public string GetName()
         {
             return strName;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void SetName(string strName)
         {
             this.strName = strName;

@@ -3,7 +3,6 @@ using System.Text;
 using Windows.Security.Cryptography;
 using Windows.Security.Cryptography.Core;
 using Windows.Storage.Streams;
-using System.Runtime.CompilerServices;
 using System.Runtime.InteropServices.WindowsRuntime;
 
 namespace RsaKeyCrypto
@@ -23,7 +22,6 @@ namespace RsaKeyCrypto
         /// Returns (private, public), both base64 PKCS#1 blobs from one freshly created 7680-bit
         /// key pair.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static Tuple<string, string> GenerateKeyPair()
         {
             AsymmetricKeyAlgorithmProvider rsa = AsymmetricKeyAlgorithmProvider.OpenAlgorithm(AsymmetricAlgorithmNames.RsaPkcs1);
@@ -47,7 +45,6 @@ namespace RsaKeyCrypto
         /// The key string must decode to a BCrypt public key blob, not the encoded form that
         /// ParsePublicKey expects.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static String EncryptBufferWithPublicKey(IBuffer plainBuffer, string publicKey)
         {
             AsymmetricKeyAlgorithmProvider asym = AsymmetricKeyAlgorithmProvider.OpenAlgorithm(AsymmetricAlgorithmNames.RsaPkcs1);
@@ -57,7 +54,6 @@ namespace RsaKeyCrypto
             return CryptographicBuffer.EncodeToBase64String(encryptedBuffer);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] EncryptStringWithPublicKey(string message)
         {
             // A non-empty override replaces the stored key for this and every later call, because
@@ -89,7 +85,6 @@ namespace RsaKeyCrypto
         /// Finds the RSA OID inside the decoded key, walks back to the enclosing SEQUENCE and
         /// imports pos bytes from there. Returns null when the OID is absent.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static CryptographicKey ParsePublicKey(String key)
         {
             int pos;
@@ -118,7 +113,6 @@ namespace RsaKeyCrypto
         /// Returns the index of the outer SEQUENCE that holds the pattern, or -1; pos receives that
         /// SEQUENCE's full encoded length.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static int IndexOfSequence(byte[] buffer, byte[] pattern, out int pos)
         {
             int index = -1;
@@ -187,7 +181,6 @@ namespace RsaKeyCrypto
         /// DER-encodes a dotted OID as tag 0x06, one length byte, then content. The first two arcs
         /// pack into one byte, so 1.2 gives 40*1+2 = 42.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] EncodeObjectIdentifier(string _oid)
         {
             int[] tarr;
@@ -230,7 +223,6 @@ namespace RsaKeyCrypto
         /// Splits a dotted decimal string into ints; "1.2.840" gives {1, 2, 840}. Non-numeric parts
         /// make Convert.ToInt32 throw.
         /// </summary>
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static int[] SplitOIDs(string str)
         {
             int index;
@@ -277,7 +269,6 @@ namespace RsaKeyCrypto
         }
 
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] EncryptBytesWithPublicKey(byte[] message)
         {
             // Same override rule as EncryptStringWithPublicKey; the stored key is replaced for
@@ -302,7 +293,6 @@ namespace RsaKeyCrypto
             return encryptData;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static String DecryptToString(byte[] bytes)
         {
             // PrivateKey

@@ -1,4 +1,3 @@
-using System.Runtime.CompilerServices;
 using System.Text;
 using System.IO;
 
@@ -9,7 +8,6 @@ namespace Text
     /// </summary>
     class TextDecoder
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecodeText(byte[] data)
         {
             // Null or empty input yields an empty string, not null.

@@ -1,5 +1,4 @@
 using System;
-using System.Runtime.CompilerServices;
 using System.Collections.Generic;
 using System.Linq;
 using Windows.Storage;
@@ -24,7 +23,6 @@ namespace RendaRa.Data
 
         private static ApplicationDataContainer localSettings = null;
         private static ApplicationDataContainer dataContainer = null;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static ApplicationDataContainer GetDataContainer()
         {
             // Both fields are cached lazily; DeleteDataContainer nulls them so the next call
@@ -43,7 +41,6 @@ namespace RendaRa.Data
             return dataContainer;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void DeleteDataContainer()
         {
             ApplicationData.Current.LocalSettings.DeleteContainer("RendaRa");
@@ -51,7 +48,6 @@ namespace RendaRa.Data
             dataContainer = null;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static bool Exist(string key)
         {
             // A key stored with a value whose text is empty counts as absent, so Load returns null
@@ -59,7 +55,6 @@ namespace RendaRa.Data
             return GetDataContainer().Values.Keys.Contains(key) == true && GetDataContainer().Values[key].ToString() != "";
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static object Load(string key)
         {
             if (Exist(key) == true)
@@ -72,13 +67,11 @@ namespace RendaRa.Data
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Save(string key, object obj)
         {
             GetDataContainer().Values[key] = obj;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static void Delete(string key)
         {
             // Removing a missing key does not throw, so no Exist check is needed first.

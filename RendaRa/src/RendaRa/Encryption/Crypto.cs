@@ -3,7 +3,6 @@ using System;
 using System.Text;
 
 using Activation;
-using System.Runtime.CompilerServices;
 
 
 
@@ -12,14 +11,12 @@ namespace RendaRa.Encryption
 {
     public static class Crypto
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Encrypt_AES_ECB(string original, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
             var endata = aes_cls.Encrypt(Encoding.UTF8.GetBytes(original), false);
             return endata;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Encrypt_AES_ECB(byte[] original, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
@@ -27,21 +24,18 @@ namespace RendaRa.Encryption
             return endata;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Decrypt_AES_ECB(byte[] data, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
             var rawdata = aes_cls.Decrypt(data, false);
             return rawdata;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Encrypt_AES_ForUrs(string original, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
             var endata = aes_cls.Encrypt(Encoding.UTF8.GetBytes(original), true);
             return endata;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Encrypt_AES_ForUrs(byte[] original, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
@@ -49,7 +43,6 @@ namespace RendaRa.Encryption
             return endata;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Decrypt_AES_ForUrs(byte[] data, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
@@ -57,7 +50,6 @@ namespace RendaRa.Encryption
             return rawdata;
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string Md5Str16(string ConvertString)
         {
             var md5 = new Md5Digest();
@@ -67,7 +59,6 @@ namespace RendaRa.Encryption
         }
         
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static String MD5Str32(string str)
         {
             String cl = str;

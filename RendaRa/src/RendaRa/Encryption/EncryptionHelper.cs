@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Text;
 using System.IO;
-using System.Runtime.CompilerServices;
 using Endianness;
 using RsaKeyCrypto;
 using Activation;
@@ -15,7 +14,6 @@ namespace RendaRa.Encryption
 {
     public class EncryptionHelper
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetToken(IDictionary<string, string> urlkeys, string time)
         {
             String token = "";
@@ -28,27 +26,23 @@ namespace RendaRa.Encryption
             token = Md5Service.GetMd5Hex(token);
             return token;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string GetTokenDateTimeTicks(DateTime dt)
         {
             var e = new DateTime(dt.Year, dt.Month, dt.Day, dt.Hour, 0, 0).ToUniversalTime() - new DateTime(1970, 1, 1);
             return e.TotalSeconds.ToString();
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static long GetServiceDateTimeTicks()
         {
             var bzt = DateTime.Now.AddSeconds(HttpApi.HttpApiClient.ServiceTimeOffsetSeconds);
             var e = new DateTime(bzt.Year, bzt.Month, bzt.Day, bzt.Hour, bzt.Minute, bzt.Second, bzt.Millisecond).ToUniversalTime() - new DateTime(1970, 1, 1);
             return (long)e.TotalSeconds;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static DateTime GetServiceDateTime()
         {
             var e = DateTime.Now.AddSeconds(HttpApi.HttpApiClient.ServiceTimeOffsetSeconds);
 
             return e;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] EncryptHttpBody(string body)
         {
             var lastlen = Encoding.UTF8.GetBytes(body).Length;
@@ -91,7 +85,6 @@ namespace RendaRa.Encryption
 
             return buf;
         }
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string DecryptHttpBody(byte[] body)
         {
             string res = "";
@@ -104,13 +97,11 @@ namespace RendaRa.Encryption
 
         private static byte[] aes_key_bytes = null;
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         private static byte[] EncryptAesKey(byte[] key)
         {
             return RsaKeyUtility.EncryptBytesWithPublicKey(key);
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string ByteString(byte[] raw_string)
         {
             StringBuilder tmp_val = new StringBuilder();
@@ -125,7 +116,6 @@ namespace RendaRa.Encryption
             return tmp_val.ToString();
         }
         
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] BytesRead(byte[] buffer, int offset, int count)
         {
             byte[] destinationArray = new byte[count];

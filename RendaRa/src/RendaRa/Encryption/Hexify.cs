@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Text;
-using System.Runtime.CompilerServices;
 using Activation;
 
 
@@ -11,7 +10,6 @@ namespace RendaRa.Encryption
 {
     public static class Hexify
     {
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static byte[] Unhexlify(string hexvalue)
         {
             List<byte> h = new List<byte>();
@@ -28,7 +26,6 @@ namespace RendaRa.Encryption
             return h.ToArray();
         }
         
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public static string Hexlify(byte[] raw_string)
         {
             StringBuilder tmp_val = new StringBuilder();

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.IO;
 using System.Linq;
 using System.Net;
-using System.Runtime.CompilerServices;
 using Windows.UI.Xaml.Media;
 using Windows.UI.Xaml.Media.Imaging;
 
@@ -21,12 +20,10 @@ namespace RendaRa.Model
         private Uri imageUri;
         public Uri ImageUri
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return imageUri;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 if (imageUri == value)
@@ -40,7 +37,6 @@ namespace RendaRa.Model
 
         public String ImageName
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 // ImageUri must be set before this is read. The cache file name is the URI path
@@ -57,7 +53,6 @@ namespace RendaRa.Model
         /// </summary>
         public ImageSource ImageSource
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 if (wr != null && wr.IsAlive)
@@ -124,7 +119,6 @@ namespace RendaRa.Model
         }
 
         public event PropertyChangedEventHandler PropertyChanged;
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void OnPropertyChanged(string property)
         {
             if (PropertyChanged != null)

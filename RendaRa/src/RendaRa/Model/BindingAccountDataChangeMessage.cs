@@ -1,5 +1,4 @@
 using RendaRa.Data.DBModel;
-using System.Runtime.CompilerServices;
 
 namespace RendaRa.Model
 {
@@ -11,12 +10,10 @@ namespace RendaRa.Model
         private ChangeEnum changeEnum;
         public ChangeEnum ChangeEnum
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return changeEnum;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 changeEnum = value;
@@ -25,12 +22,10 @@ namespace RendaRa.Model
         private RendaRa.Data.DBModel.BindingAccountData bindingAccountData;
         public RendaRa.Data.DBModel.BindingAccountData BindingAccountData
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return bindingAccountData;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 bindingAccountData = value;

@@ -1,5 +1,4 @@
 using RendaRa.Common;
-using System.Runtime.CompilerServices;
 
 namespace RendaRa.Model
 {
@@ -13,19 +12,16 @@ namespace RendaRa.Model
 
         public string Pid
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return id;
             }
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 id = value;
             }
         }
 
-        [MethodImpl(MethodImplOptions.NoInlining)]
         public void NamePropertyChanged()
         {
             OnPropertyChanged("Name");
@@ -33,13 +29,11 @@ namespace RendaRa.Model
 
         public string Name
         {
-            [MethodImpl(MethodImplOptions.NoInlining)]
             get
             {
                 return name;
             }
 
-            [MethodImpl(MethodImplOptions.NoInlining)]
             set
             {
                 name = value;
