@@ -75,13 +75,13 @@ namespace MKey
         {
             if (userTB.Text == "")
             {
-                var len = await new MessageDialog("请输入网易帐号").ShowAsync();
+                await new MessageDialog("请输入网易帐号").ShowAsync();
                 return;
 
             }
             if (passwordPB.Password == "")
             {
-                var len = await new MessageDialog("请输入密码").ShowAsync();
+                await new MessageDialog("请输入密码").ShowAsync();
                 return;
             }
             var ctrlProgress = Util.ShowProgress("正在绑定", this);

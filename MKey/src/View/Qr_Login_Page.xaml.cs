@@ -287,12 +287,12 @@ namespace MKey.View
                         // is then rewound and decoded again into a bitmap of that size, because
                         // ZXing reads the pixel buffer and a 1x1 bitmap would hold no usable
                         // image.
-                        var bird = new WriteableBitmap(1, 1);
-                        bird.SetSource(previewFrame);
-                        bird = new WriteableBitmap(bird.PixelWidth, bird.PixelHeight);
+                        var bitmap = new WriteableBitmap(1, 1);
+                        bitmap.SetSource(previewFrame);
+                        bitmap = new WriteableBitmap(bitmap.PixelWidth, bitmap.PixelHeight);
                         previewFrame.Seek(0);
-                        bird.SetSource(previewFrame);
-                        _result = barcodeReader.Decode(bird);
+                        bitmap.SetSource(previewFrame);
+                        _result = barcodeReader.Decode(bitmap);
                         if (_result != null)
                         {
                             var login_string = GetLoginString(_result.Text);

@@ -118,37 +118,37 @@ namespace HttpApi
                 responseText = "";
                 if (method == global::HttpMethod.HttpMethod.Post)
                 {
-                    string log = BuildQueryString();
+                    string query = BuildQueryString();
 
-                    byte[] enbyte = RendaRa.Encryption.EncryptionHelper.EncryptHttpBody(log);
+                    byte[] enbyte = RendaRa.Encryption.EncryptionHelper.EncryptHttpBody(query);
 
                     // Create the request content.
                     Stream streamToPost = new MemoryStream(enbyte);
                     HttpStreamContent streamContent = new HttpStreamContent(streamToPost.AsInputStream());
                     HttpRequestMessage request = new HttpRequestMessage(Windows.Web.Http.HttpMethod.Post, new Uri(GetRequestUrl()));
                     request.Content = streamContent;
-                    HttpResponseMessage resphp = await httpClient.SendRequestAsync(request).AsTask(cancellationSource.Token);
-                    var by = await resphp.Content.ReadAsBufferAsync().AsTask(cancellationSource.Token);
+                    HttpResponseMessage response = await httpClient.SendRequestAsync(request).AsTask(cancellationSource.Token);
+                    var body = await response.Content.ReadAsBufferAsync().AsTask(cancellationSource.Token);
 
-                    if (resphp.Headers.Keys.Contains("enc") && resphp.Headers["enc"] != null && resphp.Headers["enc"] == "deflate")
+                    if (response.Headers.Keys.Contains("enc") && response.Headers["enc"] != null && response.Headers["enc"] == "deflate")
                     {
-                        responseText = RendaRa.Encryption.EncryptionHelper.DecryptHttpBody(by.ToArray());
+                        responseText = RendaRa.Encryption.EncryptionHelper.DecryptHttpBody(body.ToArray());
                     }
                     else
                     {
-                        responseText = Encoding.UTF8.GetString(by.ToArray(), 0, (int)by.Length);
+                        responseText = Encoding.UTF8.GetString(body.ToArray(), 0, (int)body.Length);
                     }
                     result.Data = responseText;
-                    result.HttpStatusCode = resphp.StatusCode;
-                    resphp.EnsureSuccessStatusCode();
+                    result.HttpStatusCode = response.StatusCode;
+                    response.EnsureSuccessStatusCode();
                 }
                 else
                 {
-                    HttpResponseMessage resphp = await httpClient.GetAsync(new Uri(GetRequestUrl())).AsTask(cancellationSource.Token);
-                    responseText = await resphp.Content.ReadAsStringAsync().AsTask(cancellationSource.Token);
+                    HttpResponseMessage response = await httpClient.GetAsync(new Uri(GetRequestUrl())).AsTask(cancellationSource.Token);
+                    responseText = await response.Content.ReadAsStringAsync().AsTask(cancellationSource.Token);
                     result.Data = responseText;
-                    result.HttpStatusCode = resphp.StatusCode;
-                    resphp.EnsureSuccessStatusCode();
+                    result.HttpStatusCode = response.StatusCode;
+                    response.EnsureSuccessStatusCode();
                 }
 
                 result.ResultCode = ResultCode.OK;
@@ -199,12 +199,12 @@ namespace HttpApi
 
         public string BuildQueryString()
         {
-            StringBuilder log = new StringBuilder();
+            StringBuilder query = new StringBuilder();
             foreach (var kv in parameters.OrderBy(item => item.Key))
             {
-                log.Append(WebUtility.UrlEncode(kv.Key) + "=" + WebUtility.UrlEncode(kv.Value.ToString()) + "&");
+                query.Append(WebUtility.UrlEncode(kv.Key) + "=" + WebUtility.UrlEncode(kv.Value.ToString()) + "&");
             }
-            return log.ToString().TrimEnd('&');
+            return query.ToString().TrimEnd('&');
         }
 
         public void SetMethod(global::HttpMethod.HttpMethod method)

@@ -33,8 +33,8 @@ namespace RendaRa.Encryption
         }
         public static long GetServiceDateTimeTicks()
         {
-            var bzt = DateTime.Now.AddSeconds(HttpApi.HttpApiClient.ServiceTimeOffsetSeconds);
-            var e = new DateTime(bzt.Year, bzt.Month, bzt.Day, bzt.Hour, bzt.Minute, bzt.Second, bzt.Millisecond).ToUniversalTime() - new DateTime(1970, 1, 1);
+            var serviceNow = DateTime.Now.AddSeconds(HttpApi.HttpApiClient.ServiceTimeOffsetSeconds);
+            var e = new DateTime(serviceNow.Year, serviceNow.Month, serviceNow.Day, serviceNow.Hour, serviceNow.Minute, serviceNow.Second, serviceNow.Millisecond).ToUniversalTime() - new DateTime(1970, 1, 1);
             return (long)e.TotalSeconds;
         }
         public static DateTime GetServiceDateTime()
