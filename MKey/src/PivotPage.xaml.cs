@@ -166,20 +166,20 @@ namespace MKey
                 float millisecond = now.Millisecond;
                 // Folds the minute into two 30-second windows, so second 45 counts as 15 and
                 // second 30 as 0.
-                if (second >= 30f)
+                if (second >= Util.OtpPeriodSeconds)
                 {
-                    second -= 30f;
+                    second -= Util.OtpPeriodSeconds;
                 }
                 var barWidth = 207f;
                 // Progress through the current 30-second window as a fraction from 0 to 1.
                 // Example: at 12.5 s past the half minute, (12*1000 + 500) / 30000 = 0.4167, so
                 // the red bar is about 86 of its 207 units wide.
-                double progress = (second * 1000 + millisecond) / 30000;
+                double progress = (second * 1000 + millisecond) / (Util.OtpPeriodSeconds * 1000);
                 this.redRect.Width = progress * barWidth;
                 // The code is refreshed on every frame during the first four seconds of each
                 // window, so a rollover lands quickly even if the clock jumps. Outside that span
                 // it is refreshed only when 30 seconds have passed since the last refresh.
-                if ((second * 1000 + millisecond) < 4000 || ((now - preGetOtpTime).TotalSeconds >= 30 && gettingOtp == false))
+                if ((second * 1000 + millisecond) < 4000 || ((now - preGetOtpTime).TotalSeconds >= Util.OtpPeriodSeconds && gettingOtp == false))
                 {
                     preGetOtpTime = now;
                     gettingOtp = true;
