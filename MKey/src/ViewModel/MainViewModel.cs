@@ -84,12 +84,11 @@ namespace MKey.ViewModel
                         };
                         return gameInfoModel;
                     }).ToList();
-                var returnTaskResult = new SimpleTaskResult<List<GameInfoModel>>()
+                return new SimpleTaskResult<List<GameInfoModel>>()
                 {
                     IsSuccess = true,
                     Result = gameItemList
                 };
-                return returnTaskResult;
             }
             else
             {
@@ -97,12 +96,11 @@ namespace MKey.ViewModel
                 // caller only needs to check IsSuccess and does not need to show the message
                 // again.
                 await taskResult.ShowErro(thisPage);
-                var returnTaskResult = new SimpleTaskResult<List<GameInfoModel>>()
+                return new SimpleTaskResult<List<GameInfoModel>>()
                 {
                     IsSuccess = false,
                     ErroString=taskResult.ErroString
                 };
-                return returnTaskResult;
             }
 
         }
@@ -115,24 +113,22 @@ namespace MKey.ViewModel
             var taskResult = await gameTask.GetCsaGameFeatures(pid, urs);
             if (taskResult.IsSuccess)
             {
-                var returnTaskResult = new SimpleTaskResult<List<Feature>>()
+                return new SimpleTaskResult<List<Feature>>()
                 {
                     IsSuccess = true,
                     Result = taskResult.Result.Features
                 };
-                return returnTaskResult;
             }
             else
             {
                 // The error is shown here, as in GetCsaProducts, and only the error text is passed
                 // back to the caller.
                 await taskResult.ShowErro(thisPage);
-                var returnTaskResult = new SimpleTaskResult<List<Feature>>()
+                return new SimpleTaskResult<List<Feature>>()
                 {
                     IsSuccess = false,
                     ErroString = taskResult.ErroString
                 };
-                return returnTaskResult;
             }
         }
 
@@ -174,10 +170,9 @@ namespace MKey.ViewModel
             {
                 // The code is read only when isUseEkey is true. Otherwise otp stays an empty
                 // string and is still passed on to the verify call.
-                otp = Convert.ToString(MKey.Common.Util.GetEKeyNumber());
+                otp = MKey.Common.Util.GetEKeyNumber();
             }
-            SimpleTaskResult<JVerifyQrCodeLogin> taskResult = await qrCodeTask.VerifyQrCodeLogin(qr_code, urs, otp);
-            return taskResult;
+            return await qrCodeTask.VerifyQrCodeLogin(qr_code, urs, otp);
         }
 
         /// <summary>
@@ -188,8 +183,7 @@ namespace MKey.ViewModel
         /// <returns></returns>
         public async Task<SimpleTaskResult<JConfirmQrCodeLogin>> ConfirmQrCodeLogin(string qr_code, string urs)
         {
-            SimpleTaskResult<JConfirmQrCodeLogin> taskResult = await qrCodeTask.ConfirmQrCodeLogin(qr_code, urs);
-            return taskResult;
+            return await qrCodeTask.ConfirmQrCodeLogin(qr_code, urs);
         }
 
         /// <summary>
@@ -199,14 +193,12 @@ namespace MKey.ViewModel
         /// <returns></returns>
         public async Task<bool> IsUrsLogin(string urs)
         {
-            var returnResult = await gameTask.IsUrsLogin(urs);
-            return returnResult;
+            return await gameTask.IsUrsLogin(urs);
         }
 
         public async Task<SimpleTaskResult> UrsLogin(string urs, string urs_password)
         {
-            SimpleTaskResult taskResult = await accountSafetyTask.UrsLogin(urs, urs_password);
-            return taskResult;
+            return await accountSafetyTask.UrsLogin(urs, urs_password);
         }
 
         public async Task<System.Collections.ObjectModel.ObservableCollection<BindingAccountData>> GetBindingAccountData()

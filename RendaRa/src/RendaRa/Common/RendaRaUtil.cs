@@ -28,8 +28,7 @@ namespace RendaRa.Common
         {
             // Adds seconds to the epoch. The result has Kind Unspecified but holds a UTC wall
             // time: 86400 gives 1970-01-02 00:00.
-            DateTime dt = new DateTime(1970, 1, 1).AddSeconds(timestamp);
-            return dt;
+            return new DateTime(1970, 1, 1).AddSeconds(timestamp);
         }
 
         public static Dictionary<string, string> GetQueryString(this string queryString)

@@ -128,8 +128,7 @@ namespace RendaRa.Data
         public static async Task<Dictionary<string, string>> GetLoginUrsToken()
         {
             // May return null when no token file has been written yet.
-            var Temp = await StorageFileHelper.ReadAsync<Dictionary<string, string>>(StorageFileHelper.UrsLoginInfoFile);
-            return Temp;
+            return await StorageFileHelper.ReadAsync<Dictionary<string, string>>(StorageFileHelper.UrsLoginInfoFile);
         }
 
         /// <summary>

@@ -14,40 +14,34 @@ namespace RendaRa.Encryption
         public static byte[] Encrypt_AES_ECB(string original, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
-            var endata = aes_cls.Encrypt(Encoding.UTF8.GetBytes(original), false);
-            return endata;
+            return aes_cls.Encrypt(Encoding.UTF8.GetBytes(original), false);
         }
         public static byte[] Encrypt_AES_ECB(byte[] original, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
-            var endata = aes_cls.Encrypt(original, false);
-            return endata;
+            return aes_cls.Encrypt(original, false);
         }
 
         public static byte[] Decrypt_AES_ECB(byte[] data, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
-            var rawdata = aes_cls.Decrypt(data, false);
-            return rawdata;
+            return aes_cls.Decrypt(data, false);
         }
         public static byte[] Encrypt_AES_ForUrs(string original, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
-            var endata = aes_cls.Encrypt(Encoding.UTF8.GetBytes(original), true);
-            return endata;
+            return aes_cls.Encrypt(Encoding.UTF8.GetBytes(original), true);
         }
         public static byte[] Encrypt_AES_ForUrs(byte[] original, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
-            var endata = aes_cls.Encrypt(original, true);
-            return endata;
+            return aes_cls.Encrypt(original, true);
         }
 
         public static byte[] Decrypt_AES_ForUrs(byte[] data, byte[] key)
         {
             var aes_cls = new AesEcbCipher(AesEcbCipher.CipherMode.ECB, key);
-            var rawdata = aes_cls.Decrypt(data, true);
-            return rawdata;
+            return aes_cls.Decrypt(data, true);
         }
 
         public static string Md5Str16(string ConvertString)

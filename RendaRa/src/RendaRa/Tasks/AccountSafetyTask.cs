@@ -195,8 +195,7 @@ namespace RendaRa.Tasks
                 }
                 // Unbind sends no login first, and it leaves the stored token and keys in place.
                 ResultModel<JUnbind> resultModel = await AccountService.GetInstance().UnbindAsync(sn.ToString(), urs, urs_password, ekey_otp);
-                SimpleTaskResult commonResult = GetSimpleTaskResult(resultModel);
-                return commonResult;
+                return GetSimpleTaskResult(resultModel);
             }
             catch (Exception ex)
             {
@@ -219,8 +218,7 @@ namespace RendaRa.Tasks
                 // Only the serial, account and password are sent here. The code that arrives by
                 // SMS is later passed to Bind as sms_auth_code.
                 ResultModel<JSendSmsAuthCodeForBind> resultModel = await AccountService.GetInstance().SendSmsAuthCodeForBindAsync(sn.ToString(), urs, urs_password);
-                SimpleTaskResult commonResult = GetSimpleTaskResult(resultModel);
-                return commonResult;
+                return GetSimpleTaskResult(resultModel);
             }
             catch (Exception ex)
             {

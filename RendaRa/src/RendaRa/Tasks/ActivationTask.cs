@@ -52,8 +52,7 @@ namespace RendaRa.Tasks
 
             // The response model is passed back even when the request failed, so callers must
             // check the result before reading it.
-            var rst3 = new SimpleTaskResult<JClaimAppSn>(rst2, rst1.JsonModel);
-            return rst3;
+            return new SimpleTaskResult<JClaimAppSn>(rst2, rst1.JsonModel);
         }
 
         public async Task<MultipleTaskResult<JQueryAppState.Code>> QueryAppState()

@@ -20,8 +20,7 @@ namespace RendaRa.Tasks
         {
             ResultModel<JCsaProducts> result = await RemoteApi.Instance().GetProductsAsync();
             SimpleTaskResult task = GetSimpleTaskResult(result);
-            SimpleTaskResult<JCsaProducts> t = new SimpleTaskResult<JCsaProducts>(task, result.JsonModel);
-            return t;
+            return new SimpleTaskResult<JCsaProducts>(task, result.JsonModel);
         }
 
 
@@ -44,8 +43,7 @@ namespace RendaRa.Tasks
             }
             ResultModel<JCsaGameFeatures> result = await RemoteApi.Instance().GetGameFeaturesAsync(pid, get_native_features,appsn.ToString(), urs);
             SimpleTaskResult task = GetSimpleTaskResult(result);
-            SimpleTaskResult<JCsaGameFeatures> t=new SimpleTaskResult<JCsaGameFeatures>(task, result.JsonModel);
-            return t;
+            return new SimpleTaskResult<JCsaGameFeatures>(task, result.JsonModel);
 
         }
 
@@ -88,8 +86,7 @@ namespace RendaRa.Tasks
             }
             ResultModel<JCsaWebappUrl> result = await RemoteApi.Instance().GetWebappUrlAsync(pid, appsn.ToString(), urs, feature_id, uid, tgc, with_ext_apis);
             SimpleTaskResult task = GetSimpleTaskResult(result);
-            SimpleTaskResult<JCsaWebappUrl> t = new SimpleTaskResult<JCsaWebappUrl>(task, result.JsonModel);
-            return t;
+            return new SimpleTaskResult<JCsaWebappUrl>(task, result.JsonModel);
         }
 
 

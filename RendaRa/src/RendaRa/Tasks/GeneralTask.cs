@@ -33,8 +33,7 @@ namespace RendaRa.Tasks
                 return tmp;
             }
             var result = await ServiceApi.Instance.PostContentAsync(appsn.ToString(), content);
-            var simpleResult = GetSimpleTaskResult(result);
-            return simpleResult;        
+            return GetSimpleTaskResult(result);
         }
 
         /// <summary>

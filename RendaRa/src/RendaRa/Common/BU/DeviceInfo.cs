@@ -37,8 +37,7 @@ namespace RendaRa.Common.BU
             // string.
             HashAlgorithmProvider sha               =HashAlgorithmProvider.OpenAlgorithm(HashAlgorithmNames.Sha1);
             IBuffer hashed                          =sha.HashData(hardwareId);
-            var hashedString                        =CryptographicBuffer.EncodeToHexString(hashed);
-            return hashedString;
+            return CryptographicBuffer.EncodeToHexString(hashed);
         }
 
 
